@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class AirSupportSkill : BaseSkill
+{
+    public int missileCount;
+    public AirSupportManager airSupportSpawnerPrefab;
+    
+    public override void SkillMain(Vector3 direction)
+    {
+        AirSupportManager go = Instantiate(airSupportSpawnerPrefab, transform.position, Quaternion.LookRotation(direction));
+        // Must be set before the manager's Start runs, because Start uses it to space the
+        // missiles.
+        go.missileCount = missileCount;
+    }
+} 

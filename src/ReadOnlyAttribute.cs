@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Read only attribute.
+/// </summary>
+public class ReadOnlyAttribute : PropertyAttribute {
+}

@@ -1,0 +1,62 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Spins a model continuously and lets the user turn it by dragging. The automatic spin pauses
+/// while a pointer is held down.
+/// </summary>
+public class Rotate3DObject : MonoBehaviour
+{
+    public Transform rotateObject;
+    public float speedRotate = 20;
+    private bool isTouch = false;
+
+    void Start ()
+    {
+        // Needs an EventTrigger on this object, and the listeners are added to it at runtime.
+        EventTrigger trigger = GetComponent<EventTrigger>();
+
+        EventTrigger.Entry entry = new EventTrigger.Entry();
+        entry.eventID = EventTriggerType.Drag;
+        entry.callback.AddListener((data) => { OnDrag((PointerEventData)data); });
+        trigger.triggers.Add(entry);
+
+        EventTrigger.Entry entry2 = new EventTrigger.Entry();
+        entry2.eventID = EventTriggerType.PointerDown;
+        entry2.callback.AddListener((data) => { OnPointerDown((PointerEventData)data); });
+        trigger.triggers.Add(entry2);
+
+        EventTrigger.Entry entry3 = new EventTrigger.Entry();
+        entry3.eventID = EventTriggerType.PointerUp;
+        entry3.callback.AddListener((data) => { OnPointerUp((PointerEventData)data); });
+        trigger.triggers.Add(entry3);
+    }
+
+    private void Update()
+    {
+        if (!isTouch && rotateObject)
+        {
+            // speedRotate is in degrees per second around the local Y axis.
+            rotateObject.transform.localEulerAngles = new Vector3(rotateObject.transform.localEulerAngles.x, rotateObject.transform.localEulerAngles.y + speedRotate * Time.deltaTime, rotateObject.transform.localEulerAngles.z);
+        }
+    }
+
+    public void OnDrag(PointerEventData data)
+    {
+        if (rotateObject)
+        {
+            // The horizontal drag delta is applied directly as degrees, with its sign reversed.
+            rotateObject.transform.localEulerAngles = new Vector3(rotateObject.transform.localEulerAngles.x, rotateObject.transform.localEulerAngles.y - data.delta.x, rotateObject.transform.localEulerAngles.z);
+        }
+    }
+
+    public void OnPointerDown(PointerEventData data)
+    {
+        isTouch = true;
+    }
+
+    public void OnPointerUp(PointerEventData data)
+    {
+        isTouch = false;
+    }
+}
