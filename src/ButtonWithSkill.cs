@@ -26,6 +26,18 @@ public class ButtonWithSkill : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Fires the skill toward the hero's facing; the skill refuses while on cooldown.
+    /// </summary>
+    public void Click()
+    {
+        if (skill)
+        {
+            Vector3 forward = GameManager.instance.hero.transform.forward;
+            skill.Activate(new Vector2(forward.x, forward.z));
+        }
+    }
+
     public BaseSkill GetSkill()
     {
         return skill;

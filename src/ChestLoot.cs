@@ -46,7 +46,7 @@ public class ChestLoot : MonoBehaviour
 
     /// <summary>
     /// A level of -1 means the player's current level. Drop chests use CurrentLevelIndex, the
-    /// others use GetCurrentLevel. A level outside lootFromLevels yields an empty dictionary.
+    /// others the selected level. A level outside lootFromLevels yields an empty dictionary.
     /// </summary>
     Dictionary<string, int> GenerateLoot(int level)
     {
@@ -64,7 +64,7 @@ public class ChestLoot : MonoBehaviour
                     }
                     else
                     {
-                        level = PlayerManager.instance.GetCurrentLevel();
+                        level = PlayerManager.instance.GetCurrentLevel() - 1;
                     }
                 }
                 if (level >= 0 && level < chestInfo.lootFromLevels.Length)

@@ -1,0 +1,6 @@
+public enum BoosterType
+{
+    Damage,
+    Armor,
+    Speed
+}

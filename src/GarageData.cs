@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class GarageData
+{
+    public string selectedGarageTankId;
+    public string selectedPlayTankId;
+}

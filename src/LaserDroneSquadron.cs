@@ -1,0 +1,58 @@
+using UnityEngine;
+
+namespace Tanks.Complete
+{
+    /// <summary>
+    /// Drones spawned by LaserDronesSkill: they follow the hero and, every damageInterval, hurt the
+    /// nearest enemy within attackRadius, until despawnTime runs out.
+    /// </summary>
+    public class LaserDroneSquadron : MonoBehaviour
+    {
+        public float despawnTime;
+        public int damage = 10;
+        public float damageInterval = 0.5f;
+        public float attackRadius = 10f;
+
+        float nextDamageTime;
+
+        void Update()
+        {
+            despawnTime -= Time.deltaTime;
+            if (despawnTime <= 0f)
+            {
+                Destroy(gameObject);
+                return;
+            }
+
+            if (!GameManager.instance.hero)
+            {
+                return;
+            }
+            transform.position = GameManager.instance.hero.transform.position;
+
+            if (Time.time < nextDamageTime)
+            {
+                return;
+            }
+
+            EnemyTank closest = null;
+            float closestSqrDistance = float.MaxValue;
+            foreach (Collider col in Physics.OverlapSphere(transform.position, attackRadius, GameManager.enemyLayer))
+            {
+                EnemyTank enemyTank = col.GetComponent<EnemyTank>();
+                float sqrDistance = (col.transform.position - transform.position).sqrMagnitude;
+                if (enemyTank && sqrDistance < closestSqrDistance)
+                {
+                    closestSqrDistance = sqrDistance;
+                    closest = enemyTank;
+                }
+            }
+
+            if (closest)
+            {
+                nextDamageTime = Time.time + damageInterval;
+                closest.TakeDamage(GameManager.instance.hero.heroParams.CalculateDamage(damage), null);
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class PassiveSkill
+{
+    public Sprite icon;
+    public PassiveSkillRank[] ranks;
+}

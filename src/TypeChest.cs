@@ -1,0 +1,7 @@
+public enum TypeChest
+{
+    Unknown,
+    Drop,
+    Hours4,
+    Hours12
+}

@@ -1,0 +1,63 @@
+// Stand-in for the Unity engine, written from the project's own calls, not from Unity's source.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    /// <summary>Saved settings, kept in memory for the run.</summary>
+    public static class PlayerPrefs
+    {
+        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            object value;
+            return values.TryGetValue(key, out value) && value is int i ? i : defaultValue;
+        }
+
+        public static void SetInt(string key, int value)
+        {
+            values[key] = value;
+        }
+
+        public static float GetFloat(string key, float defaultValue = 0f)
+        {
+            object value;
+            return values.TryGetValue(key, out value) && value is float f ? f : defaultValue;
+        }
+
+        public static void SetFloat(string key, float value)
+        {
+            values[key] = value;
+        }
+
+        public static string GetString(string key, string defaultValue = "")
+        {
+            object value;
+            return values.TryGetValue(key, out value) && value is string s ? s : defaultValue;
+        }
+
+        public static void SetString(string key, string value)
+        {
+            values[key] = value;
+        }
+
+        public static bool HasKey(string key)
+        {
+            return values.ContainsKey(key);
+        }
+
+        public static void DeleteKey(string key)
+        {
+            values.Remove(key);
+        }
+
+        public static void DeleteAll()
+        {
+            values.Clear();
+        }
+
+        public static void Save()
+        {
+        }
+    }
+}
