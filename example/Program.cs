@@ -25,7 +25,8 @@ static class Program
     {
         GameObject go = Engine.CreatePrefab("Bullet");
         go.layer = LayerMask.NameToLayer(layer);
-        go.AddComponent<SphereCollider>().isTrigger = true;
+        go.AddComponent<SphereCollider>().radius = 0.1f;
+        go.GetComponent<SphereCollider>().isTrigger = true;
         BaseBullet bullet = go.AddComponent<BaseBullet>();
         bullet.m_rb = go.AddComponent<Rigidbody>();
         bullet.m_rb.useGravity = false;

@@ -372,13 +372,15 @@ public class ArtemisTankEnemy : EnemyTank
 
 				animator.SetTrigger("hideGun");
 			}
+			// The deployed range goes with the gun, also when GunDeployed was still pending.
 			if (agent.hasPath) {
 				agent.ResetPath();
 			}
 			StartCoroutine(RandomDisorientMovement());
 		} else {
 			// Leaving disorientation restarts from PassiveState, since the gun was already hidden
-			// on entry.
+			// on entry; the distance flags are measured afresh, as they date from before it.
+			UpdateDistanceToPlayer();
 			InitialActivation();
 		}
 	}

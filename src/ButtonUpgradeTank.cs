@@ -85,11 +85,9 @@ public class ButtonUpgradeTank : MonoBehaviour
         PlayerManager.instance.IncGold(-price);
         PlayerManager.instance.IncCountCards(selectedTankId, -countCardsForUpgrade);
         int level = PlayerManager.instance.IncreaseTankLevel(PlayerManager.instance.garage.selectedGarageTankId);
-        GarageTanksScroll garageTankScroll = FindObjectOfType<GarageTanksScroll>();
-        if (garageTankScroll)
-            garageTankScroll.RefreshSelectedCell();
-        
-        // Logged after the upgrade, so "Level" is the new level returned by IncreaseTankLevel.
+
+        // Logged after the upgrade, so "Level" is the new level returned by IncreaseTankLevel, and
+        // before the refresh, which caches the next level's prices.
         string nameEvent = "UpgradeTank";
         Dictionary<string, string> parametrs = new Dictionary<string, string>();
         parametrs.Add("TankID", PlayerManager.instance.garage.selectedGarageTankId);
@@ -97,5 +95,9 @@ public class ButtonUpgradeTank : MonoBehaviour
         parametrs.Add("PriceCards", "" + countCardsForUpgrade);
         parametrs.Add("PriceGold", "" + price);
         AnalyticsManager.LogEvent(nameEvent, parametrs, false);
+
+        GarageTanksScroll garageTankScroll = FindObjectOfType<GarageTanksScroll>();
+        if (garageTankScroll)
+            garageTankScroll.RefreshSelectedCell();
     }
 }   

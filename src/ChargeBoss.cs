@@ -181,7 +181,10 @@ public class ChargeBoss : EnemyTank {
 			StartCoroutine(RandomDisorientMovement());
 			StartCoroutine(RandomDisorientShooting());
 		} else {
+			// StopAllCoroutines ended all three states, so all three restart.
 			StartCoroutine(MainState());
+			StartCoroutine(Charge());
+			StartCoroutine(Artilery());
 		}
 	}
 

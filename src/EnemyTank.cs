@@ -30,9 +30,10 @@ public class EnemyTank : BaseTank
 
         GameManager.instance.enemies.Add(this);
 
+        // A disabled skill is one that the tank drives itself (ChargeBoss's charge and mines).
         foreach (BaseSkill skill in GetComponents<BaseSkill>())
         {
-            if (skill.isEnemy)
+            if (skill.isEnemy && skill.enabled)
                 skill.StartCoroutine("EnemySkillReload");
         }
     }

@@ -9,12 +9,8 @@ public class LootFromChestCell : MonoBehaviour
     public Image imageIcon;
     public Text textCount;
 
-    [HideInInspector]
-    public string key;
-
     public void SetData(string lootKey, int count, Sprite icon)
     {
-        key = lootKey;
         imageIcon.sprite = icon;
         textCount.text = "" + count;
     }

@@ -28,7 +28,7 @@ public class Turret : MonoBehaviour
             return;
         }
 
-        Vector3 heading = target.position - spawnerBulletTransform.position;
+        Vector3 heading = target.position - turret.position;
         heading.y = 0f;
         turret.rotation = Quaternion.LookRotation(heading);
 

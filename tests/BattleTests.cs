@@ -25,8 +25,7 @@ public class BattleTests : WorldTest
     static T Make<T>(string name, Transform parent = null) where T : Component
     {
         GameObject go = new GameObject(name);
-        if (parent)
-            go.transform.SetParent(parent);
+        go.transform.SetParent(parent);
         return go.AddComponent<T>();
     }
 
@@ -34,8 +33,7 @@ public class BattleTests : WorldTest
     {
         GameObject go = new GameObject(name);
         go.SetActive(false);
-        if (parent)
-            go.transform.SetParent(parent);
+        go.transform.SetParent(parent);
         return go;
     }
 
@@ -43,8 +41,8 @@ public class BattleTests : WorldTest
     {
         GameObject go = Engine.CreatePrefab("Bullet");
         go.layer = LayerMask.NameToLayer(layer);
-        go.AddComponent<SphereCollider>().isTrigger = true;
-        go.GetComponent<SphereCollider>().radius = 0.1f;
+        go.AddComponent<SphereCollider>().radius = 0.1f;
+        go.GetComponent<SphereCollider>().isTrigger = true;
         BaseBullet bullet = go.AddComponent<BaseBullet>();
         bullet.m_rb = go.AddComponent<Rigidbody>();
         bullet.m_rb.useGravity = false;
@@ -66,8 +64,7 @@ public class BattleTests : WorldTest
         tank.spawnerBulletTransform = new GameObject("Gun").transform;
         tank.spawnerBulletTransform.SetParent(tank.turret);
         tank.spawnerBulletTransform.localPosition = new Vector3(0, 0, 1.5f);
-        tank.shootFX = Engine.CreatePrefab("FX").AddComponent<ParticleSystem>();
-        tank.shootFX.transform.SetParent(go.transform);
+        tank.shootFX = go.AddComponent<ParticleSystem>();
         tank.soundSource = go.AddComponent<AudioSource>();
         tank.attackRadius = 10f;
         return tank;
@@ -377,6 +374,11 @@ public class BattleTests : WorldTest
         Assert.False(chest.transform.parent.gameObject.activeSelf);
     }
 
+    static PointerEventData At(float x, float y)
+    {
+        return new PointerEventData(null) { position = new Vector2(x, y) };
+    }
+
     [Fact]
     public void JoysticksSteerTheHero()
     {
@@ -388,12 +390,12 @@ public class BattleTests : WorldTest
         stick.SetActive(true);
         Engine.Step();
 
-        joystick.OnPointerDown(new PointerEventData(null) { position = new Vector2(150, 100) });
+        joystick.OnPointerDown(At(150, 100));
         Assert.True(hero.isJoystickActive);
         Assert.Equal(new Vector3(0.5f, 0, 0), hero.joystickDir);
-        joystick.OnDrag(new PointerEventData(null) { position = new Vector2(100, 400) });
+        joystick.OnDrag(At(100, 400));
         Assert.Equal(new Vector3(0, 0, 1), hero.joystickDir);
-        joystick.OnPointerUp(new PointerEventData(null) { position = new Vector2(100, 400) });
+        joystick.OnPointerUp(At(100, 400));
         Assert.Equal(Vector3.zero, hero.joystickDir);
         Assert.False(hero.isJoystickActive);
 
@@ -410,16 +412,16 @@ public class BattleTests : WorldTest
         stick2.SetActive(true);
         Engine.Step();
 
-        joystick2.OnPointerDown(new PointerEventData(null) { position = new Vector2(250, 120) });
+        joystick2.OnPointerDown(At(250, 120));
         Assert.Equal(new Vector3(250, 120, 0), joystick2.bkgJoystick.rectTransform.position);
         Assert.Equal(Vector3.zero, hero.joystickDir);
-        joystick2.OnDrag(new PointerEventData(null) { position = new Vector2(250, 145) });
+        joystick2.OnDrag(At(250, 145));
         Assert.Equal(new Vector3(0, 0, 0.5f), hero.joystickDir);
-        joystick2.OnPointerUp(new PointerEventData(null));
+        joystick2.OnPointerUp(At(0, 0));
         Assert.Equal(new Vector3(50, 50, 0), joystick2.bkgJoystick.rectTransform.position);
         Assert.Equal(Vector3.zero, hero.joystickDir);
 
-        joystick2.OnPointerDown(new PointerEventData(null) { position = new Vector2(0, 400) });
+        joystick2.OnPointerDown(At(0, 400));
         Assert.Equal(new Vector3(100, 300, 0), joystick2.bkgJoystick.rectTransform.position);
     }
 

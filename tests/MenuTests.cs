@@ -126,6 +126,23 @@ public class MenuTests : MenuWorld
         return UnityEngine.Object.FindObjectsOfType<T>();
     }
 
+    // What the action writes to the log.
+    static string Log(Action action)
+    {
+        StringWriter log = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
     [Fact]
     public void MainMenuSwitchesPanels()
     {
@@ -167,17 +184,7 @@ public class MenuTests : MenuWorld
         Engine.Step();
         PlayerManager.instance.SetCurrentLevel(2);
         SuperWaveSpawner.killedEnemies = 5;
-        StringWriter log = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            menu.ClickBattle();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        string log = Log(menu.ClickBattle);
         Engine.Step();
 
         Assert.Equal("Level2", SceneManager.GetActiveScene().name);
@@ -185,7 +192,7 @@ public class MenuTests : MenuWorld
         Assert.False(menu);
         Assert.Equal(1, PlayerManager.instance.CurrentLevelIndex);
         Assert.Equal(0, SuperWaveSpawner.killedEnemies);
-        Assert.Contains("GameStarted Level=Level2 Tank=t1", log.ToString());
+        Assert.Contains("GameStarted Level=Level2 Tank=t1", log);
     }
 
     [Fact]
@@ -258,7 +265,7 @@ public class MenuTests : MenuWorld
         Assert.True(button.interactable);
         Assert.Equal("100", garage.buttonUpgrade.textUpgradePrice.text);
 
-        garage.buttonUpgrade.Click();
+        Assert.Contains("UpgradeTank TankID=t1 Level=2 PriceCards=2 PriceGold=100", Log(garage.buttonUpgrade.Click));
         Assert.Equal(2, PlayerManager.instance.GetTankData("t1").level);
         Assert.Equal(50, PlayerManager.instance.inventory.gold);
         Assert.Equal(1, PlayerManager.instance.GetCountCardsForTank("t1"));

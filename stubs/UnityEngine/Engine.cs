@@ -109,6 +109,8 @@ namespace UnityEngine
             foreach (Action op in ops)
                 op();
 
+            // Start comes before an object's first physics step, and again for what the fixed steps made.
+            RunStarts();
             fixedAccumulator += Time.deltaTime;
             while (fixedAccumulator >= Time.fixedDeltaTime - Epsilon && Time.fixedDeltaTime > 0)
             {
@@ -123,14 +125,7 @@ namespace UnityEngine
                 Time.inFixedStep = false;
             }
 
-            foreach (MonoBehaviour mb in Behaviours())
-            {
-                if (!mb.started && mb.awoken && mb.IsRunning)
-                {
-                    mb.started = true;
-                    mb.SendMessageByName("Start");
-                }
-            }
+            RunStarts();
 
             foreach (MonoBehaviour mb in Behaviours())
                 if (mb.started && mb.IsRunning)
@@ -148,6 +143,18 @@ namespace UnityEngine
             ResumeCoroutines(Coroutine.Wait.EndOfFrame);
             RunDestroys();
             Input.EndFrame();
+        }
+
+        static void RunStarts()
+        {
+            foreach (MonoBehaviour mb in Behaviours())
+            {
+                if (!mb.started && mb.awoken && mb.IsRunning)
+                {
+                    mb.started = true;
+                    mb.SendMessageByName("Start");
+                }
+            }
         }
 
         /// <summary>Every MonoBehaviour of the live objects, in creation order (a snapshot).</summary>

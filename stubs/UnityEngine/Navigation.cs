@@ -86,6 +86,8 @@ namespace UnityEngine.AI
 
         void Move(float dt)
         {
+            // An enabled agent keeps its object on the walkable ground, whatever else moved it.
+            transform.position = Flat(transform.position);
             Vector3 to = Flat(target - transform.position);
             float left = to.magnitude - stoppingDistance;
             if (!pathSet || isStopped || left <= 0 || dt <= 0)

@@ -231,11 +231,22 @@ namespace UnityEngine
 
         // Pairs of colliders touching after the last fixed step.
         static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
+        // The layer collision matrix of the project's settings: pairs of layers that never touch.
+        static HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
 
         internal static void ResetState()
         {
             gravity = new Vector3(0, -9.81f, 0);
             contacts.Clear();
+            ignoredLayers.Clear();
+        }
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore)
+                ignoredLayers.Add((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+            else
+                ignoredLayers.Remove((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
         }
 
         // One fixed step: bodies move, then every pair that begins to touch gets its messages.
@@ -263,7 +274,9 @@ namespace UnityEngine
                 {
                     Collider a = cols[i], b = cols[j];
                     Rigidbody rb = a.attachedRigidbody;
-                    if (a.gameObject == b.gameObject || (rb != null && rb == b.attachedRigidbody) || !shapes[i].Overlaps(shapes[j]))
+                    int la = a.gameObject.layer, lb = b.gameObject.layer;
+                    if (a.gameObject == b.gameObject || (rb != null && rb == b.attachedRigidbody)
+                        || ignoredLayers.Contains((Mathf.Min(la, lb), Mathf.Max(la, lb))) || !shapes[i].Overlaps(shapes[j]))
                         continue;
                     touching.Add((a, b));
                     if (!contacts.Contains((a, b)) && !contacts.Contains((b, a)))
