@@ -373,6 +373,7 @@ public class ArtemisTankEnemy : EnemyTank
 				animator.SetTrigger("hideGun");
 			}
 			// The deployed range goes with the gun, also when GunDeployed was still pending.
+			sqrAttakRadius = Mathf.Pow(attackRadius, 2);
 			if (agent.hasPath) {
 				agent.ResetPath();
 			}
