@@ -28,7 +28,7 @@ static class Program
         go.AddComponent<SphereCollider>().radius = 0.1f;
         go.GetComponent<SphereCollider>().isTrigger = true;
         BaseBullet bullet = go.AddComponent<BaseBullet>();
-        bullet.m_rb = go.AddComponent<Rigidbody>();
+        bullet.m_rb = go.GetComponent<Rigidbody>();
         bullet.m_rb.useGravity = false;
         bullet.damage = damage;
         bullet.startSpeed = speed;
@@ -69,6 +69,12 @@ static class Program
 
     static void Main()
     {
+        // The project's layer collision matrix: shots pass their own side.
+        Physics.IgnoreLayerCollision(LayerMask.NameToLayer("EnemyBullets"), LayerMask.NameToLayer("Enemies"));
+        Physics.IgnoreLayerCollision(LayerMask.NameToLayer("EnemyBullets"), LayerMask.NameToLayer("EnemyBullets"));
+        Physics.IgnoreLayerCollision(LayerMask.NameToLayer("BulletHero"), LayerMask.NameToLayer("Hero"));
+        Physics.IgnoreLayerCollision(LayerMask.NameToLayer("BulletHero"), LayerMask.NameToLayer("BulletHero"));
+
         // Main scene: sound and the player's data, one tank owned and selected.
         GameObject sound = Inactive("SoundManager");
         SoundManager soundManager = sound.AddComponent<SoundManager>();

@@ -31,6 +31,7 @@ namespace UnityEngine
         public RigidbodyInterpolation interpolation;
         public CollisionDetectionMode collisionDetectionMode;
         Vector3 force;
+        internal Vector3 lastPosition;
 
         public Vector3 position
         {
@@ -77,6 +78,7 @@ namespace UnityEngine
             force = Vector3.zero;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0)
                 velocity.y = 0;
+            lastPosition = transform.position;
             transform.position += velocity * dt;
         }
     }
@@ -294,9 +296,21 @@ namespace UnityEngine
                 }
                 else if (Moving(a) || Moving(b))
                 {
+                    Block(a, b);
+                    Block(b, a);
                     a.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = b }, SendMessageOptions.DontRequireReceiver);
                     b.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = a }, SendMessageOptions.DontRequireReceiver);
                 }
+            }
+        }
+
+        // A body that runs into a collider with no Rigidbody of its own (a wall) stops where it was.
+        static void Block(Collider body, Collider wall)
+        {
+            if (Moving(body) && wall.attachedRigidbody == null)
+            {
+                body.attachedRigidbody.position = body.attachedRigidbody.lastPosition;
+                body.attachedRigidbody.velocity = Vector3.zero;
             }
         }
 
