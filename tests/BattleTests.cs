@@ -1,5 +1,5 @@
 using System;
-using System.Reflection;
+using Heyzap;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.EventSystems;
@@ -7,216 +7,95 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>
-/// The battle's jobs. Player data is made as the main scene leaves it; the level and in-game menu
-/// scenes are registered and loaded the way ClickBattle loads them.
-/// </summary>
+// The battle's jobs: the level and in-game menu scenes are registered and loaded as ClickBattle loads them.
 public class BattleTests : WorldTest
 {
-    HeroTank hero;
     MenuInGame menu;
-
-    // Inspector fields that are private in the game's classes.
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-    }
-
-    static T Make<T>(string name, Transform parent = null) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent);
-        return go.AddComponent<T>();
-    }
-
-    static GameObject Inactive(string name, Transform parent = null)
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        go.transform.SetParent(parent);
-        return go;
-    }
-
-    static BaseBullet BulletPrefab(string layer, int damage)
-    {
-        GameObject go = Engine.CreatePrefab("Bullet");
-        go.layer = LayerMask.NameToLayer(layer);
-        go.AddComponent<SphereCollider>().radius = 0.1f;
-        go.GetComponent<SphereCollider>().isTrigger = true;
-        BaseBullet bullet = go.AddComponent<BaseBullet>();
-        bullet.m_rb = go.AddComponent<Rigidbody>();
-        bullet.m_rb.useGravity = false;
-        bullet.damage = damage;
-        bullet.startSpeed = 10f;
-        return bullet;
-    }
-
-    // A tank body: tag, layer, a 2x2x2 box, and a turret with the gun 1.5 ahead.
-    static T TankPrefab<T>(string tag, string layer) where T : BaseTank
-    {
-        GameObject go = Engine.CreatePrefab(tag);
-        go.tag = tag;
-        go.layer = LayerMask.NameToLayer(layer);
-        go.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
-        T tank = go.AddComponent<T>();
-        tank.turret = new GameObject("Turret").transform;
-        tank.turret.SetParent(go.transform);
-        tank.spawnerBulletTransform = new GameObject("Gun").transform;
-        tank.spawnerBulletTransform.SetParent(tank.turret);
-        tank.spawnerBulletTransform.localPosition = new Vector3(0, 0, 1.5f);
-        tank.shootFX = go.AddComponent<ParticleSystem>();
-        tank.soundSource = go.AddComponent<AudioSource>();
-        tank.attackRadius = 10f;
-        return tank;
-    }
 
     static EnemyTank EnemyPrefab()
     {
-        EnemyTank enemy = TankPrefab<EnemyTank>("Enemy", "Enemies");
-        enemy.agent = enemy.gameObject.AddComponent<NavMeshAgent>();
+        EnemyTank enemy = Enemy<EnemyTank>(10f);
         enemy.health = 20;
         return enemy;
     }
 
     static WavesRandomizerContainer Wave(float duration, EnemyTank prefab, params Vector3[] at)
     {
-        WavePreset preset = new WavePreset { enemies = new EnemyTank[at.Length], spawnPoints = new Transform[at.Length] };
-        for (int i = 0; i < at.Length; i++)
-        {
-            preset.enemies[i] = prefab;
-            preset.spawnPoints[i] = new GameObject("SpawnPoint").transform;
-            preset.spawnPoints[i].position = at[i];
-        }
         WavesRandomizerContainer wave = new WavesRandomizerContainer { waveDuration = duration };
-        wave.randomWavesContainer.Add(preset);
+        wave.randomWavesContainer.Add(new WavePreset
+        {
+            enemies = Array.ConvertAll(at, p => prefab),
+            spawnPoints = Array.ConvertAll(at, p => Child("SpawnPoint", null, p))
+        });
         return wave;
     }
 
-    /// <summary>
-    /// Player data with one tank, SoundManager, the two scenes, then the level loaded. With waves,
-    /// the level has a SuperWaveSpawner and the menu its WavesProgressBar.
-    /// </summary>
+    // Player data with the hero's tank and two levels, then the level and the in-game menu loaded.
+    // With waves, the level has a SuperWaveSpawner and the menu its WavesProgressBar.
     void Battle(Func<WavesRandomizerContainer[]> waves, Action<HeroTank> heroExtras = null)
     {
-        GameObject sound = Inactive("SoundManager");
-        SoundManager soundManager = sound.AddComponent<SoundManager>();
-        soundManager._music = sound.AddComponent<AudioSource>();
-        soundManager._sound = sound.AddComponent<AudioSource>();
-        sound.SetActive(true);
-
-        HeroTank heroPrefab = TankPrefab<HeroTank>("Hero", "Hero");
-        heroPrefab.rigidBody = heroPrefab.gameObject.AddComponent<Rigidbody>();
-        heroPrefab.rigidBody.useGravity = false;
-        heroPrefab.heroParams = new HeroParams { health = 100, moveSpeed = 5f };
-        heroPrefab.reloadDuration = 0.2f;
-        heroPrefab.bulletPrefab = BulletPrefab("BulletHero", 10);
-        heroExtras?.Invoke(heroPrefab);
-
-        GameObject tanks = Inactive("HeroTanksManager");
-        HeroTanksManager tanksManager = tanks.AddComponent<HeroTanksManager>();
-        tanksManager.tanks = new[] { new TankInfo { id = "t1", prefab = heroPrefab.gameObject } };
-        LootChestInfo loot = new LootChestInfo { countGold = 50 };
-        tanksManager.chests = new[] { new ChestInfo { typeChest = TypeChest.Drop, lootFromLevels = new[] { loot } } };
-        tanks.SetActive(true);
-
-        GameObject player = Inactive("PlayerManager");
-        player.AddComponent<PlayerManager>().levels = new[]
-        {
-            new LevelInfo { nameScene = "Level1", isShowButtonSkill1 = true },
-            new LevelInfo { nameScene = "Level2", isShowButtonSkill1 = true }
-        };
-        player.SetActive(true);
-        PlayerManager.instance.garage.selectedPlayTankId = "t1";
+        HeroTank prefab = HeroPrefab(100, 10f);
+        prefab.heroParams.moveSpeed = 5f;
+        prefab.reloadDuration = 0.2f;
+        prefab.bulletPrefab = Shot<BaseBullet>("BulletHero");
+        prefab.bulletPrefab.damage = 10;
+        heroExtras?.Invoke(prefab);
+        Player(prefab, new LevelInfo { nameScene = "Level1", isShowButtonSkill1 = true }, new LevelInfo { nameScene = "Level2", isShowButtonSkill1 = true });
+        HeroTanksManager.instance.chests = new[] { new ChestInfo { typeChest = TypeChest.Drop, lootFromLevels = new[] { new LootChestInfo { countGold = 50 } } } };
 
         Engine.RegisterScene("Level1", () =>
         {
-            new GameObject("GameManager").AddComponent<GameManager>();
+            Level();
             if (waves != null)
-            {
-                GameObject spawner = Inactive("SuperWaveSpawner");
-                spawner.AddComponent<SuperWaveSpawner>().waves.AddRange(waves());
-                spawner.SetActive(true);
-            }
+                Make<SuperWaveSpawner>("SuperWaveSpawner", s => s.waves.AddRange(waves()));
         });
         Engine.RegisterScene("InGameMenu", BuildMenu);
-
         SuperWaveSpawner.ResetValues();
         LoadingScreenManager.LoadScenes("Level1", "InGameMenu", Color.black);
         Engine.Step();
-        hero = GameManager.instance.hero;
-        menu = UnityEngine.Object.FindObjectOfType<MenuInGame>();
+        menu = All<MenuInGame>()[0];
     }
 
     static void BuildMenu()
     {
-        GameObject go = Inactive("MenuInGame");
-        MenuInGame m = go.AddComponent<MenuInGame>();
-        go.AddComponent<CanvasScaler>();
-        m.buttonSkill1 = Make<ButtonWithSkill>("ButtonSkill1", go.transform).gameObject;
-        m.buttonSkill2 = Make<ButtonWithSkill>("ButtonSkill2", go.transform).gameObject;
-        m.buttonPerkUpgrade = new GameObject("ButtonPerk");
-        m.waveProgressBarImage = Make<Image>("ProgressBar", go.transform);
-        m.waveProgressBarPoint = Make<Image>("ProgressPoint", go.transform);
-        m.waveProgressBarPoint.gameObject.AddComponent<Animation>();
-        m.mainPanel = new GameObject("MainPanel");
-        m.upgradePanel = new GameObject("UpgradePanel");
-        m.pausePanel = new GameObject("PausePanel");
-        m.debugParamsPanel = new GameObject("DebugPanel");
-        m.textCountEnemies = Make<Text>("CountEnemies", go.transform);
-
-        m.gameOverPanel = Make<GameOverUI>("GameOverPanel", go.transform);
-        RepairButton(m.gameOverPanel.transform);
-
-        GameObject win = Inactive("WinPanel", go.transform);
-        m.winPanel1 = win.AddComponent<WinUI>();
-        m.winPanel1.damageText = Make<Text>("Damage", win.transform);
-        m.winPanel1.timeText = Make<Text>("Time", win.transform);
-        m.winPanel1.killedEnemiesText = Make<Text>("Killed", win.transform);
-        GameObject chests = new GameObject("Chests");
-        chests.transform.SetParent(win.transform);
-        Set(m.winPanel1, "buttonChest1", ChestButton(chests.transform));
-        Set(m.winPanel1, "buttonChest2", ChestButton(chests.transform));
-        GameObject content = new GameObject("ChestsContent");
-        content.transform.SetParent(win.transform);
-        Set(m.winPanel1, "chestsContentObject", content);
-        m.winPanel1.chestLoot = Make<ChestLoot>("ChestLoot", content.transform);
-        m.winPanel1.chestLoot.typeChest = TypeChest.Drop;
-        m.winPanel1.chestLoot.scrollRect = Make<ScrollRect>("Scroll", content.transform);
-        m.winPanel1.chestLoot.scrollRect.content = Make<RectTransform>("Content", content.transform);
-        m.winPanel1.chestLoot.prefabLootChestCell = Engine.CreatePrefab("Cell").AddComponent<RectTransform>();
-        win.SetActive(true);
-        go.SetActive(true);
-
-        if (UnityEngine.Object.FindObjectOfType<SuperWaveSpawner>())
+        Make<MenuInGame>("MenuInGame", m =>
+        {
+            m.gameObject.AddComponent<CanvasScaler>();
+            m.buttonSkill1.AddComponent<ButtonWithSkill>();
+            m.buttonSkill2.AddComponent<ButtonWithSkill>();
+            m.waveProgressBarPoint.gameObject.AddComponent<Animation>();
+            m.gameOverPanel = Make<GameOverUI>("GameOverPanel", null, m.transform);
+            RepairButton(m.gameOverPanel.transform);
+            m.winPanel1 = Make<WinUI>("WinPanel", w =>
+            {
+                Transform chests = Child("Chests", w.transform);
+                Set(w, "buttonChest1", ChestButton(chests));
+                Set(w, "buttonChest2", ChestButton(chests));
+                w.chestLoot = Loot(TypeChest.Drop, w.transform);
+            }, m.transform);
+        });
+        if (All<SuperWaveSpawner>().Length > 0)
             new GameObject("WavesProgressBar").AddComponent<WavesProgressBar>();
     }
 
     static ButtonRepair RepairButton(Transform parent)
     {
-        GameObject go = Inactive("ButtonRepair", parent);
-        go.AddComponent<Image>();
-        go.AddComponent<Button>();
-        ButtonRepair repair = go.AddComponent<ButtonRepair>();
-        repair.textPrice = Make<Text>("Price", go.transform);
-        repair.textName = Make<Text>("Name", go.transform);
-        repair.imageIcon = Make<Image>("Icon", go.transform);
-        go.SetActive(true);
-        return repair;
+        return Make<ButtonRepair>("ButtonRepair", Clickable, parent);
     }
 
     static GameObject ChestButton(Transform parent)
     {
-        GameObject go = Inactive("ButtonChest", parent);
-        ButtonChest chest = go.AddComponent<ButtonChest>();
-        Set(chest, "animator", go.AddComponent<Animator>());
-        Set(chest, "ps", go.AddComponent<ParticleSystem>());
-        Set(chest, "rTrans", go.AddComponent<RectTransform>());
-        return go;
+        return Make<ButtonChest>("ButtonChest", c =>
+        {
+            Set(c, "animator", c.gameObject.AddComponent<Animator>());
+            Set(c, "ps", c.gameObject.AddComponent<ParticleSystem>());
+            Set(c, "rTrans", c.gameObject.AddComponent<RectTransform>());
+        }, parent).gameObject;
     }
 
-    EnemyTank Spawn(EnemyTank prefab, Vector3 offset)
+    EnemyTank NearHero(EnemyTank prefab, Vector3 offset)
     {
-        return UnityEngine.Object.Instantiate(prefab, hero.transform.position + offset, Quaternion.identity);
+        return Spawn(prefab, hero.transform.position + offset);
     }
 
     [Fact]
@@ -268,20 +147,19 @@ public class BattleTests : WorldTest
         Assert.Equal(1f, Time.timeScale);
 
         SuperWaveSpawner.killedEnemies = 4;
-        int ads = Heyzap.HZInterstitialAd.showCount;
         menu.ClickRestart();
         Engine.Step(2);
-        Assert.Equal(ads + 1, Heyzap.HZInterstitialAd.showCount);
+        Assert.Equal(1, HZInterstitialAd.showCount);
         Assert.Equal(0, SuperWaveSpawner.killedEnemies);
         Assert.Equal(2, SceneManager.sceneCount);
 
         // From the pause panel the menu shows no ad.
-        menu = UnityEngine.Object.FindObjectOfType<MenuInGame>();
+        menu = All<MenuInGame>()[0];
         menu.ClickPause();
         menu.ClickMenu();
         Engine.Step();
         Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
-        Assert.Equal(ads + 1, Heyzap.HZInterstitialAd.showCount);
+        Assert.Equal(1, HZInterstitialAd.showCount);
         Assert.Equal(1f, Time.timeScale);
     }
 
@@ -297,17 +175,16 @@ public class BattleTests : WorldTest
         Assert.Equal("120", win.damageText.text);
         Assert.Equal("3", win.killedEnemiesText.text);
         Assert.Equal("00:00:01", win.timeText.text);
-        Assert.Equal(2, PlayerManager.instance.inventory.chests[0].count);
+        Assert.Equal(2, player.inventory.chests[0].count);
         Assert.True(hero.heroParams.isImmortal);
-        Assert.Equal(2, PlayerManager.instance.GetCurrentLevel());
+        Assert.Equal(2, player.GetCurrentLevel());
 
-        int ads = Heyzap.HZInterstitialAd.showCount;
         win.ClickMenu();
-        Assert.Equal(ads + 1, Heyzap.HZInterstitialAd.showCount);
+        Assert.Equal(1, HZInterstitialAd.showCount);
         Assert.InRange(AdsManager.InterstitialAdsTimeRestored(), 358f, 360f);
         win.chestLoot.rewarded = true;
         win.ClickNextLevel();
-        Assert.Equal(ads + 1, Heyzap.HZInterstitialAd.showCount);
+        Assert.Equal(1, HZInterstitialAd.showCount);
         Assert.InRange(AdsManager.InterstitialAdsTimeRestored(), 478f, 480f);
         Engine.Step();
         Assert.Equal("Level2", SceneManager.GetActiveScene().name);
@@ -333,9 +210,9 @@ public class BattleTests : WorldTest
         repair.Click();
         Assert.Equal(0, SuperWaveSpawner.numberTryRepair);
 
-        PlayerManager.instance.inventory.gems = 25;
+        player.inventory.gems = 25;
         repair.Click();
-        Assert.Equal(5, PlayerManager.instance.inventory.gems);
+        Assert.Equal(5, player.inventory.gems);
         Engine.Step(2);
         Assert.True(GameManager.isHeroAlive);
         Assert.Equal(1, SuperWaveSpawner.currentWaveIndex);
@@ -346,7 +223,7 @@ public class BattleTests : WorldTest
     public void RepairPriceRisesWithEachTry()
     {
         Battle(null);
-        PlayerManager.instance.inventory.gems = 80;
+        player.inventory.gems = 80;
         int[] prices = { 20, 32, 50, 80, 130, 130 };
         for (int i = 0; i < prices.Length; i++)
         {
@@ -367,8 +244,8 @@ public class BattleTests : WorldTest
         ButtonChest chest = menu.winPanel1.GetComponentInChildren<ButtonChest>();
         chest.Click();
         chest.Click();
-        Assert.Equal(50, PlayerManager.instance.inventory.gold);
-        Assert.Equal(1, PlayerManager.instance.inventory.chests[0].count);
+        Assert.Equal(50, player.inventory.gold);
+        Assert.Equal(1, player.inventory.chests[0].count);
         Assert.Equal(1, menu.winPanel1.chestLoot.scrollRect.content.childCount);
         Engine.Run(3.5f);
         Assert.False(chest.transform.parent.gameObject.activeSelf);
@@ -383,11 +260,7 @@ public class BattleTests : WorldTest
     public void JoysticksSteerTheHero()
     {
         Battle(null);
-        GameObject stick = Inactive("MoveJoystick");
-        MoveJoystick joystick = stick.AddComponent<MoveJoystick>();
-        joystick.centerJoystick = Make<Image>("Center", stick.transform);
-        joystick.centerJoystick.rectTransform.position = new Vector3(100, 100, 0);
-        stick.SetActive(true);
+        MoveJoystick joystick = Make<MoveJoystick>("MoveJoystick", j => j.centerJoystick.rectTransform.position = new Vector3(100, 100, 0));
         Engine.Step();
 
         joystick.OnPointerDown(At(150, 100));
@@ -399,17 +272,16 @@ public class BattleTests : WorldTest
         Assert.Equal(Vector3.zero, hero.joystickDir);
         Assert.False(hero.isJoystickActive);
 
-        GameObject stick2 = Inactive("MoveJoystick2");
-        MoveJoystick2 joystick2 = stick2.AddComponent<MoveJoystick2>();
-        joystick2.accessMoveRect = Make<RectTransform>("Area", stick2.transform);
-        joystick2.accessMoveRect.position = new Vector3(200, 200, 0);
-        joystick2.accessMoveRect.sizeDelta = new Vector2(200, 200);
-        joystick2.bkgJoystick = Make<Image>("Background", stick2.transform);
-        joystick2.bkgJoystick.rectTransform.position = new Vector3(50, 50, 0);
-        joystick2.bkgJoystick.rectTransform.sizeDelta = new Vector2(100, 100);
-        joystick2.centerJoystick = Make<Image>("Center", joystick2.bkgJoystick.transform);
-        joystick2.centerJoystick.rectTransform.position = new Vector3(50, 50, 0);
-        stick2.SetActive(true);
+        MoveJoystick2 joystick2 = Make<MoveJoystick2>("MoveJoystick2", j =>
+        {
+            j.accessMoveRect = Make<RectTransform>("Area", null, j.transform);
+            j.accessMoveRect.position = new Vector3(200, 200, 0);
+            j.accessMoveRect.sizeDelta = new Vector2(200, 200);
+            j.bkgJoystick.rectTransform.position = new Vector3(50, 50, 0);
+            j.bkgJoystick.rectTransform.sizeDelta = new Vector2(100, 100);
+            j.centerJoystick.transform.SetParent(j.bkgJoystick.transform);
+            j.centerJoystick.rectTransform.position = new Vector3(50, 50, 0);
+        });
         Engine.Step();
 
         joystick2.OnPointerDown(At(250, 120));
@@ -454,8 +326,8 @@ public class BattleTests : WorldTest
         Assert.True(Vector3.Angle(hero.transform.forward, Vector3.right) < 1f);
 
         hero.joystickDir = Vector3.zero;
-        EnemyTank near = Spawn(EnemyPrefab(), new Vector3(0, 0, 5));
-        EnemyTank far = Spawn(EnemyPrefab(), new Vector3(0, 0, 20));
+        EnemyTank near = NearHero(EnemyPrefab(), new Vector3(0, 0, 5));
+        EnemyTank far = NearHero(EnemyPrefab(), new Vector3(0, 0, 20));
         Assert.True(Engine.RunUntil(() => near == null, 3f));
         Assert.NotNull(far);
         Assert.Equal(20, GameManager.instance.damageGiven);
@@ -483,8 +355,8 @@ public class BattleTests : WorldTest
             DamageX2Skill skill = h.gameObject.AddComponent<DamageX2Skill>();
             skill.cooldown = 1f;
             skill.timeDuration = 10f;
-            skill.doubleDamageAura = Engine.CreatePrefab("Aura").AddComponent<ParticleSystem>();
-            skill.doubleDamageGunFX = Engine.CreatePrefab("GunFX").AddComponent<ParticleSystem>();
+            skill.doubleDamageAura = Prefab<ParticleSystem>("Aura");
+            skill.doubleDamageGunFX = Prefab<ParticleSystem>("GunFX");
         });
         Engine.Step();
         ButtonWithSkill button = menu.buttonSkill1.GetComponent<ButtonWithSkill>();
@@ -504,13 +376,11 @@ public class BattleTests : WorldTest
     {
         Battle(null);
         hero.enabledAttack = false;
-        DamageDealerEnemyTank prefab = TankPrefab<DamageDealerEnemyTank>("Enemy", "Enemies");
-        prefab.agent = prefab.gameObject.AddComponent<NavMeshAgent>();
+        DamageDealerEnemyTank prefab = Enemy<DamageDealerEnemyTank>(10f);
         prefab.agent.speed = 5f;
-        prefab.bulletPrefab = BulletPrefab("EnemyBullets", 5);
-        prefab.shotgunBulletPrefab = BulletPrefab("EnemyBullets", 1);
+        prefab.shotgunBulletPrefab = prefab.bulletPrefab = Shot<BaseBullet>("EnemyBullets");
         prefab.turretRotationSpeed = 360f;
-        DamageDealerEnemyTank enemy = (DamageDealerEnemyTank)Spawn(prefab, new Vector3(0, 0, 25));
+        DamageDealerEnemyTank enemy = Spawn(prefab, hero.transform.position + new Vector3(0, 0, 25));
 
         Assert.True(Engine.RunUntil(() => hero.GetCurrentHealth() < 100f, 10f));
         Assert.True(Vector3.Distance(enemy.transform.position, hero.transform.position) < 10f);
@@ -526,7 +396,7 @@ public class BattleTests : WorldTest
     public void EnemyStaysRootedUntilItsLastEffectEnds()
     {
         Battle(null);
-        EnemyTank enemy = Spawn(EnemyPrefab(), new Vector3(0, 0, 30));
+        EnemyTank enemy = NearHero(EnemyPrefab(), new Vector3(0, 0, 30));
         Engine.Step();
         enemy.AddStatusEffect(1f, EnemyTank.StatusEffect.emp);
         enemy.AddStatusEffect(2f, EnemyTank.StatusEffect.freeze);
@@ -556,21 +426,21 @@ public class BattleTests : WorldTest
     public void FireTrapCyclesAndBurnsATankInside()
     {
         Battle(null);
-        GameObject go = Inactive("FireTrap");
-        FireTrap trap = go.AddComponent<FireTrap>();
-        BoxCollider col = go.AddComponent<BoxCollider>();
-        col.isTrigger = true;
-        col.enabled = false;
-        col.size = new Vector3(4, 2, 4);
-        Set(trap, "m_col", col);
-        Set(trap, "firePS", go.AddComponent<ParticleSystem>());
-        Set(trap, "pause", 1f);
-        Set(trap, "warning", 0.5f);
-        Set(trap, "duration", 1f);
-        Set(trap, "dotDps", 10);
-        Set(trap, "dotDuration", 1f);
-        Set(trap, "dotInterval", 0.5f);
-        go.SetActive(true);
+        BoxCollider col = Make<FireTrap>("FireTrap", trap =>
+        {
+            BoxCollider box = trap.gameObject.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.enabled = false;
+            box.size = new Vector3(4, 2, 4);
+            Set(trap, "m_col", box);
+            Set(trap, "firePS", trap.gameObject.AddComponent<ParticleSystem>());
+            Set(trap, "pause", 1f);
+            Set(trap, "warning", 0.5f);
+            Set(trap, "duration", 1f);
+            Set(trap, "dotDps", 10);
+            Set(trap, "dotDuration", 1f);
+            Set(trap, "dotInterval", 0.5f);
+        }).GetComponent<BoxCollider>();
 
         Engine.Run(1.4f);
         Assert.False(col.enabled);

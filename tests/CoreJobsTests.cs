@@ -1,24 +1,12 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
-/// <summary>
-/// The first jobs: splash, the menu's tab scenes, settings and sound, the skill cooldown, the
-/// garage model's spin and the small level parts.
-/// </summary>
+// The first jobs: splash, the menu's tab scenes, settings and sound, the skill cooldown, the
+// garage model's spin and the small level parts.
 public class CoreJobsTests : WorldTest
 {
-    static T Make<T>(string name, Transform parent = null) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        if (parent)
-            go.transform.SetParent(parent);
-        return go.AddComponent<T>();
-    }
-
     [Fact]
     public void SplashLoadsMainSceneAfterThreeSeconds()
     {
@@ -35,18 +23,8 @@ public class CoreJobsTests : WorldTest
     {
         foreach (string tab in new[] { "MainMenu", "Garage", "Shop", "Inventory" })
             Engine.RegisterScene(tab, () => new GameObject(tab + " content"));
-        GameObject canvas = new GameObject("Canvas");
-        canvas.SetActive(false);
-        canvas.AddComponent<RectTransform>().sizeDelta = new Vector2(1920, 1080);
-        BaseMainMenu menu = canvas.AddComponent<BaseMainMenu>();
-        menu.fadeOverlay = Make<Image>("Fade", canvas.transform);
-        menu.settingsPanel = new GameObject("Settings");
-        menu.mapImage = Make<Button>("Map");
-        menu.garageImage = Make<Button>("Garage");
-        menu.shopImage = Make<Button>("Shop");
-        menu.inventoryImage = Make<Button>("Inventory");
         BaseMainMenu.isDoneLoading = true;
-        canvas.SetActive(true);
+        BaseMainMenu menu = Make<BaseMainMenu>("Canvas", m => m.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(1920, 1080));
 
         Engine.Step();
         Assert.False(menu.settingsPanel.activeSelf);
@@ -84,27 +62,12 @@ public class CoreJobsTests : WorldTest
         Assert.Equal(2, SceneManager.sceneCount);
     }
 
-    static SoundManager MakeSoundManager()
-    {
-        GameObject go = new GameObject("SoundManager");
-        go.SetActive(false);
-        SoundManager sound = go.AddComponent<SoundManager>();
-        sound._music = go.AddComponent<AudioSource>();
-        sound._sound = go.AddComponent<AudioSource>();
-        go.SetActive(true);
-        return sound;
-    }
-
     [Fact]
     public void SettingsLoadSaveAndMuteTheSound()
     {
         PlayerPrefs.SetInt("sound_enabled", 0);
-        SoundManager sound = MakeSoundManager();
-        GameObject go = new GameObject("Settings");
-        go.SetActive(false);
-        SettingsManager settings = go.AddComponent<SettingsManager>();
-        typeof(SettingsManager).GetField("_sound", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(settings, new Sound());
-        go.SetActive(true);
+        SoundManager sound = Make<SoundManager>("SoundManager");
+        SettingsManager settings = Make<SettingsManager>("Settings", m => Set(m, "_sound", new Sound()));
 
         Assert.True(settings.isMusic);
         Assert.False(settings.isSound);
@@ -125,7 +88,7 @@ public class CoreJobsTests : WorldTest
     [Fact]
     public void SoundManagerFadesMusicAndVolume()
     {
-        SoundManager sound = MakeSoundManager();
+        SoundManager sound = Make<SoundManager>("SoundManager");
         AudioClip menuTrack = new AudioClip();
         AudioClip battleTrack = new AudioClip();
 
@@ -180,10 +143,8 @@ public class CoreJobsTests : WorldTest
     [Fact]
     public void GarageModelSpinsStopsWhilePressedAndTurnsByDrag()
     {
-        GameObject go = new GameObject("Rotator");
-        EventTrigger trigger = go.AddComponent<EventTrigger>();
-        Rotate3DObject rotator = go.AddComponent<Rotate3DObject>();
-        rotator.rotateObject = new GameObject("Tank").transform;
+        Rotate3DObject rotator = Make<Rotate3DObject>("Rotator", r => r.gameObject.AddComponent<EventTrigger>());
+        EventTrigger trigger = rotator.GetComponent<EventTrigger>();
         Engine.Step();
         float start = rotator.rotateObject.localEulerAngles.y;
         Engine.Run(1f);
@@ -204,7 +165,7 @@ public class CoreJobsTests : WorldTest
     public void NoRotatableKeepsWorldYawUnderTurningParent()
     {
         Transform turret = new GameObject("Turret").transform;
-        NoRotatable bar = Make<NoRotatable>("HealthBar", turret);
+        NoRotatable bar = Make<NoRotatable>("HealthBar", null, turret);
         foreach (float yaw in new[] { 70f, 200f })
         {
             turret.rotation = Quaternion.Euler(0f, yaw, 0f);

@@ -1,61 +1,19 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Heyzap;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>
-/// Builds the menu objects as the scenes hold them: Inspector fields filled before Awake, and
-/// every Text, Image, Button, AudioSource, Transform and GameObject field wired to a child.
-/// </summary>
+// The menu scenes' player data: SoundManager, the tables (t1 Common owned at level 1, t2 Rare, t3 Epic)
+// and three levels.
 public abstract class MenuWorld : WorldTest
 {
     protected PassiveSkill skill = new PassiveSkill { icon = new Sprite(), ranks = new[] { new PassiveSkillRank { levelOpened = 2 } } };
     protected LootChestInfo loot = new LootChestInfo { countGold = 50 };
 
-    protected static T Make<T>(string name, Action<T> fill = null) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        T c = Wire(go.AddComponent<T>());
-        fill?.Invoke(c);
-        go.SetActive(true);
-        return c;
-    }
-
-    protected static T Prefab<T>(string name) where T : Component
-    {
-        return Wire(Engine.CreatePrefab(name).AddComponent<T>());
-    }
-
-    static T Wire<T>(T c) where T : Component
-    {
-        Type[] wired = { typeof(GameObject), typeof(Transform), typeof(Text), typeof(Image), typeof(Button), typeof(AudioSource) };
-        foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
-        {
-            if (f.GetValue(c) != null || Array.IndexOf(wired, f.FieldType) < 0 || !(f.IsPublic || f.IsDefined(typeof(SerializeField))))
-                continue;
-            GameObject child = new GameObject(f.Name);
-            child.transform.SetParent(c.transform);
-            f.SetValue(c, f.FieldType == typeof(GameObject) ? child : f.FieldType == typeof(Transform) ? child.transform : (object)child.AddComponent(f.FieldType));
-        }
-        return c;
-    }
-
-    // A clickable button's own Image and Button.
-    protected static void Clickable(Component c)
-    {
-        c.gameObject.AddComponent<Image>();
-        c.gameObject.AddComponent<Button>();
-    }
-
-    /// <summary>
-    /// SoundManager, the tables (t1 Common owned at level 1, t2 Rare, t3 Epic) and three levels.
-    /// </summary>
-    protected void Player()
+    protected MenuWorld()
     {
         Make<SoundManager>("SoundManager");
         Make<HeroTanksManager>("HeroTanksManager", h =>
@@ -78,20 +36,9 @@ public abstract class MenuWorld : WorldTest
         {
             new LevelInfo { nameScene = "Level1" }, new LevelInfo { nameScene = "Level2" }, new LevelInfo { nameScene = "Level3" }
         });
-        PlayerManager.instance.IncreaseTankLevel("t1");
-        PlayerManager.instance.garage.selectedPlayTankId = "t1";
-        PlayerManager.instance.garage.selectedGarageTankId = "t1";
-    }
-
-    protected static ChestLoot Loot(TypeChest type)
-    {
-        return Make<ChestLoot>("ChestLoot", c =>
-        {
-            c.typeChest = type;
-            c.scrollRect = new GameObject("Scroll").AddComponent<ScrollRect>();
-            c.scrollRect.content = new GameObject("Content").AddComponent<RectTransform>();
-            c.prefabLootChestCell = Prefab<LootFromChestCell>("LootCell").gameObject.AddComponent<RectTransform>();
-        });
+        player.IncreaseTankLevel("t1");
+        player.garage.selectedPlayTankId = "t1";
+        player.garage.selectedGarageTankId = "t1";
     }
 }
 
@@ -121,11 +68,6 @@ public class MenuTests : MenuWorld
         return garage;
     }
 
-    static T[] Cells<T>() where T : Component
-    {
-        return UnityEngine.Object.FindObjectsOfType<T>();
-    }
-
     // What the action writes to the log.
     static string Log(Action action)
     {
@@ -146,7 +88,6 @@ public class MenuTests : MenuWorld
     [Fact]
     public void MainMenuSwitchesPanels()
     {
-        Player();
         BaseMainMenu baseMenu = Make<BaseMainMenu>("BaseMainMenu", b => b.gameObject.AddComponent<RectTransform>());
         NewMainMenu menu = MainMenu();
         Engine.Step();
@@ -179,10 +120,9 @@ public class MenuTests : MenuWorld
     [Fact]
     public void BattleLoadsTheSelectedLevel()
     {
-        Player();
         NewMainMenu menu = MainMenu(m => m.pregameLevelsScroll = Make<PregameLevelsScroll>("Levels", s => s.prefabCell = Prefab<ButtonSelectLevel>("LevelCell")));
         Engine.Step();
-        PlayerManager.instance.SetCurrentLevel(2);
+        player.SetCurrentLevel(2);
         SuperWaveSpawner.killedEnemies = 5;
         string log = Log(menu.ClickBattle);
         Engine.Step();
@@ -190,7 +130,7 @@ public class MenuTests : MenuWorld
         Assert.Equal("Level2", SceneManager.GetActiveScene().name);
         Assert.True(SceneManager.GetSceneByName("InGameMenu").isLoaded);
         Assert.False(menu);
-        Assert.Equal(1, PlayerManager.instance.CurrentLevelIndex);
+        Assert.Equal(1, player.CurrentLevelIndex);
         Assert.Equal(0, SuperWaveSpawner.killedEnemies);
         Assert.Contains("GameStarted Level=Level2 Tank=t1", log);
     }
@@ -198,28 +138,26 @@ public class MenuTests : MenuWorld
     [Fact]
     public void LevelCellSelectsTheLevel()
     {
-        Player();
-        PlayerManager.instance.CompleteLevel(1);
+        player.CompleteLevel(1);
         Make<PregameLevelsScroll>("Levels", s => s.prefabCell = Prefab<ButtonSelectLevel>("LevelCell"));
         Engine.Step();
-        ButtonSelectLevel[] cells = Cells<ButtonSelectLevel>();
+        ButtonSelectLevel[] cells = All<ButtonSelectLevel>();
         Assert.Equal(new[] { "1", "2" }, Array.ConvertAll(cells, c => c.textNumber.text));
         Assert.True(cells[1].IsSelected());
 
         cells[0].Click();
         Assert.True(cells[0].IsSelected());
         Assert.False(cells[1].IsSelected());
-        Assert.Equal(1, PlayerManager.instance.GetCurrentLevel());
+        Assert.Equal(1, player.GetCurrentLevel());
     }
 
     [Fact]
     public void TankCellSelectsTheTankToPlay()
     {
-        Player();
-        PlayerManager.instance.IncreaseTankLevel("t3");
+        player.IncreaseTankLevel("t3");
         Make<PregameTanksScroll>("Tanks", s => s.prefabCell = Prefab<ButtonPregameTankCell>("TankCell"));
         Engine.Step();
-        ButtonPregameTankCell[] cells = Cells<ButtonPregameTankCell>();
+        ButtonPregameTankCell[] cells = All<ButtonPregameTankCell>();
         Assert.Equal(new[] { "Scout", "Ghost" }, Array.ConvertAll(cells, c => c.textName.text));
         Assert.True(cells[0].IsSelected());
 
@@ -232,9 +170,8 @@ public class MenuTests : MenuWorld
     [Fact]
     public void GarageCellShowsAndSelectsItsTank()
     {
-        Player();
         Garage garage = GarageScreen();
-        ButtonTankCell[] cells = Cells<ButtonTankCell>();
+        ButtonTankCell[] cells = All<ButtonTankCell>();
         Assert.Equal(new[] { "Scout", "Titan", "Ghost" }, Array.ConvertAll(cells, c => c.textName.text));
         Assert.Equal("1", cells[0].textLevel.text);
         Assert.Equal("2", cells[0].textNeedCards.text);
@@ -257,18 +194,17 @@ public class MenuTests : MenuWorld
     [Fact]
     public void UpgradeSpendsGoldAndCards()
     {
-        Player();
-        PlayerManager.instance.IncGold(150);
-        PlayerManager.instance.IncCountCards("t1", 3);
+        player.IncGold(150);
+        player.IncCountCards("t1", 3);
         Garage garage = GarageScreen();
         Button button = garage.buttonUpgrade.GetComponent<Button>();
         Assert.True(button.interactable);
         Assert.Equal("100", garage.buttonUpgrade.textUpgradePrice.text);
 
         Assert.Contains("UpgradeTank TankID=t1 Level=2 PriceCards=2 PriceGold=100", Log(garage.buttonUpgrade.Click));
-        Assert.Equal(2, PlayerManager.instance.GetTankData("t1").level);
-        Assert.Equal(50, PlayerManager.instance.inventory.gold);
-        Assert.Equal(1, PlayerManager.instance.GetCountCardsForTank("t1"));
+        Assert.Equal(2, player.GetTankData("t1").level);
+        Assert.Equal(50, player.inventory.gold);
+        Assert.Equal(1, player.GetCountCardsForTank("t1"));
         Assert.Equal("300", garage.buttonUpgrade.textUpgradePrice.text);
         Assert.False(button.interactable);
     }
@@ -276,41 +212,38 @@ public class MenuTests : MenuWorld
     [Fact]
     public void BuyUnlocksWithCardsOrGems()
     {
-        Player();
-        PlayerManager.instance.garage.selectedGarageTankId = "t2";
-        PlayerManager.instance.IncCountCards("t2", 4);
-        PlayerManager.instance.IncGems(59);
+        player.garage.selectedGarageTankId = "t2";
+        player.IncCountCards("t2", 4);
+        player.IncGems(59);
         Garage garage = GarageScreen();
         Assert.False(garage.buttonBuy.GetComponent<Button>().interactable);
         Assert.Equal("60", garage.buttonBuy.textBuyPrice.text);
 
-        PlayerManager.instance.IncGems(1);
-        PlayerManager.instance.RefreshGarage();
+        player.IncGems(1);
+        player.RefreshGarage();
         garage.buttonBuy.Click();
-        Assert.Equal(1, PlayerManager.instance.GetTankData("t2").level);
-        Assert.Equal(0, PlayerManager.instance.inventory.gems);
-        Assert.Equal(0, PlayerManager.instance.GetCountCardsForTank("t2"));
+        Assert.Equal(1, player.GetTankData("t2").level);
+        Assert.Equal(0, player.inventory.gems);
+        Assert.Equal(0, player.GetCountCardsForTank("t2"));
         Assert.True(garage.buttonUpgrade.gameObject.activeSelf);
     }
 
     [Fact]
     public void BuyWithEnoughCardsSpendsOnlyThePrice()
     {
-        Player();
-        PlayerManager.instance.garage.selectedGarageTankId = "t3";
-        PlayerManager.instance.IncCountCards("t3", 20);
+        player.garage.selectedGarageTankId = "t3";
+        player.IncCountCards("t3", 20);
         Garage garage = GarageScreen();
         Assert.True(garage.buttonBuy.textUnlock.gameObject.activeSelf);
 
         garage.buttonBuy.Click();
-        Assert.Equal(1, PlayerManager.instance.GetTankData("t3").level);
-        Assert.Equal(5, PlayerManager.instance.GetCountCardsForTank("t3"));
+        Assert.Equal(1, player.GetTankData("t3").level);
+        Assert.Equal(5, player.GetCountCardsForTank("t3"));
     }
 
     [Fact]
     public void PassiveSkillCellShowsItsSkill()
     {
-        Player();
         Garage garage = GarageScreen();
         Assert.False(garage.skillView.activeSelf);
         garage.skillsContent.GetComponentInChildren<ButtonPassiveSkillCell>().Click();
@@ -321,7 +254,6 @@ public class MenuTests : MenuWorld
     [Fact]
     public void FreeChestOpensWhenDueAndRestarts()
     {
-        Player();
         MainMenu(m => m.chestLoot = Loot(TypeChest.Hours4));
         PlayerPrefs.SetInt("SmallChestTimeToGift", FreeChestWithTimer.GetCurrentTime() - 1);
         FreeChestWithTimer chest = Make<FreeChestWithTimer>("SmallChest", c => c.nameChest = "SmallChest");
@@ -329,18 +261,17 @@ public class MenuTests : MenuWorld
         Assert.Equal("click to\nopen chest", chest.textTimer.text);
 
         chest.Click();
-        Assert.Equal(50, PlayerManager.instance.inventory.gold);
+        Assert.Equal(50, player.inventory.gold);
         Assert.InRange(PlayerPrefs.GetInt("SmallChestTimeToGift") - FreeChestWithTimer.GetCurrentTime(), 4 * 3600 - 2, 4 * 3600);
         Engine.Run(1.1f);
         Assert.Matches(@"^0[34]:[05]\d:\d\d$", chest.textTimer.text);
         chest.Click();
-        Assert.Equal(50, PlayerManager.instance.inventory.gold);
+        Assert.Equal(50, player.inventory.gold);
     }
 
     [Fact]
     public void ChestLootCreditsAndLaysOutLoot()
     {
-        Player();
         loot.chancePercentage = 100;
         loot.minGems = loot.maxGems = 3;
         loot.countCard = 5;
@@ -349,7 +280,6 @@ public class MenuTests : MenuWorld
         loot.weightCommon = loot.weightRare = 1;
         ChestLoot chestLoot = Loot(TypeChest.Drop);
         chestLoot.RefreshGenerateLoot();
-        PlayerManager player = PlayerManager.instance;
         Assert.Equal(new[] { 50, 3, 5 }, new[] { player.inventory.gold, player.inventory.gems, player.GetCountCardsForTank("t1") + player.GetCountCardsForTank("t2") });
         Assert.True(player.GetCountCardsForTank("t1") >= 1 && player.GetCountCardsForTank("t2") >= 1);
 
@@ -367,9 +297,8 @@ public class MenuTests : MenuWorld
     [Fact]
     public void InventoryChestCellOpensOneChest()
     {
-        Player();
-        PlayerManager.instance.AddChestToInventory(TypeChest.Drop, 2, 0);
-        PlayerManager.instance.ActivateBooster(BoosterType.Speed);
+        player.AddChestToInventory(TypeChest.Drop, 2, 0);
+        player.ActivateBooster(BoosterType.Speed);
         Inventory inventory = Make<Inventory>("Inventory", i =>
         {
             i.prefabCell = Prefab<ButtonInventoryCell>("Cell");
@@ -377,30 +306,29 @@ public class MenuTests : MenuWorld
             i.chestLoot = Loot(TypeChest.Drop);
         });
         Engine.Step();
-        ButtonInventoryCell[] cells = Cells<ButtonInventoryCell>();
+        ButtonInventoryCell[] cells = All<ButtonInventoryCell>();
         Assert.Equal(new[] { ButtonInventoryCell.TYPE.Chest, ButtonInventoryCell.TYPE.Booster }, Array.ConvertAll(cells, c => c.type));
         Assert.Equal("Level 1", cells[0].textLevel.text);
         Assert.Same(inventory.spriteBoosters[2], cells[1].imageIcon.sprite);
 
         cells[0].Click();
         Assert.True(inventory.chestLoot.gameObject.activeSelf);
-        Assert.Equal(50, PlayerManager.instance.inventory.gold);
+        Assert.Equal(50, player.inventory.gold);
         Assert.Equal("1", cells[0].textCount.text);
         cells[0].Click();
         Engine.Step();
-        Assert.Equal(100, PlayerManager.instance.inventory.gold);
-        Assert.Empty(PlayerManager.instance.inventory.chests);
-        Assert.Equal(ButtonInventoryCell.TYPE.Booster, Assert.Single(Cells<ButtonInventoryCell>()).type);
+        Assert.Equal(100, player.inventory.gold);
+        Assert.Empty(player.inventory.chests);
+        Assert.Equal(ButtonInventoryCell.TYPE.Booster, Assert.Single(All<ButtonInventoryCell>()).type);
     }
 
     [Fact]
     public void BadgesShowUpgradeAndInventory()
     {
-        Player();
-        PlayerManager.instance.IncGold(100);
-        PlayerManager.instance.IncCountCards("t1", 2);
-        PlayerManager.instance.AddChestToInventory(TypeChest.Drop, 1, 0);
-        PlayerManager.instance.AddChestToInventory(TypeChest.Drop, 1, 1);
+        player.IncGold(100);
+        player.IncCountCards("t1", 2);
+        player.AddChestToInventory(TypeChest.Drop, 1, 0);
+        player.AddChestToInventory(TypeChest.Drop, 1, 1);
         AvailableSomething upgrade = Make<AvailableSomething>("UpgradeBadge", a => a.checkUpgradeTank = true);
         AvailableSomething inventory = Make<AvailableSomething>("InventoryBadge", a => a.checkInventory = true);
         Engine.Step();
@@ -408,7 +336,7 @@ public class MenuTests : MenuWorld
         Assert.True(inventory.viewAvailableInventory.activeSelf);
         Assert.Equal("2", inventory.textInventoryCount.text);
 
-        PlayerManager.instance.IncGold(-1);
+        player.IncGold(-1);
         upgrade.Refresh();
         Assert.False(upgrade.viewAvailableUpgradeTank.activeSelf);
     }
@@ -416,19 +344,16 @@ public class MenuTests : MenuWorld
     [Fact]
     public void RewardedBoosterOnlyForAFinishedAd()
     {
-        Player();
-        HZIncentivizedAd.ResetForTest();
         ButtonRewardedBooster button = Make<ButtonRewardedBooster>("Booster", Clickable);
         HZIncentivizedAd.SetAvailableForTest(true);
         button.GetBooster();
         HZIncentivizedAd.FinishForTest("incentivized_result_incomplete");
-        Assert.Empty(PlayerManager.instance.inventory.boosters);
+        Assert.Empty(player.inventory.boosters);
 
         HZIncentivizedAd.SetAvailableForTest(true);
         button.GetBooster();
         HZIncentivizedAd.FinishForTest("incentivized_result_complete");
-        Assert.Equal(BoosterType.Damage, Assert.Single(PlayerManager.instance.inventory.boosters));
+        Assert.Equal(BoosterType.Damage, Assert.Single(player.inventory.boosters));
         Assert.False(button.GetComponent<Button>().interactable);
-        HZIncentivizedAd.ResetForTest();
     }
 }

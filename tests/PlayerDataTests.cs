@@ -6,16 +6,14 @@ public class PlayerDataTests : MenuWorld
     [Fact]
     public void ProgressSurvivesAReload()
     {
-        Player();
-        PlayerManager.instance.IncGold(7);
-        PlayerManager.instance.AddChestToInventory(TypeChest.Drop, 2, 1);
-        PlayerManager.instance.ActivateBooster(BoosterType.Armor);
-        PlayerManager.instance.CompleteLevel(1);
-        Object.Destroy(PlayerManager.instance.gameObject);
+        player.IncGold(7);
+        player.AddChestToInventory(TypeChest.Drop, 2, 1);
+        player.ActivateBooster(BoosterType.Armor);
+        player.CompleteLevel(1);
+        Object.Destroy(player.gameObject);
         Engine.Step();
 
         Make<PlayerManager>("PlayerManager");
-        PlayerManager player = PlayerManager.instance;
         Assert.Equal(7, player.inventory.gold);
         Assert.Equal(2, player.inventory.chests[0].count);
         Assert.Equal(1, player.inventory.chests[0].levelIndex);
@@ -29,21 +27,19 @@ public class PlayerDataTests : MenuWorld
     [Fact]
     public void CompletingTheLastLevelKeepsItSelected()
     {
-        Player();
-        PlayerManager.instance.CompleteLevel(3);
-        Assert.Equal(3, PlayerManager.instance.GetCurrentLevel());
-        Assert.Equal("Level3", PlayerManager.instance.GetCurrentLevelInfo().nameScene);
+        player.CompleteLevel(3);
+        Assert.Equal(3, player.GetCurrentLevel());
+        Assert.Equal("Level3", player.GetCurrentLevelInfo().nameScene);
     }
 
     [Fact]
     public void NoUpgradePastMaxLevel()
     {
-        Player();
-        PlayerManager.instance.IncGold(10000);
-        PlayerManager.instance.IncCountCards("t1", 100);
-        PlayerManager.instance.IncreaseTankLevel("t1");
-        Assert.True(PlayerManager.instance.IsAvailableUpgradeTank("t1"));
-        PlayerManager.instance.IncreaseTankLevel("t1");
-        Assert.False(PlayerManager.instance.IsAvailableUpgradeTank("t1"));
+        player.IncGold(10000);
+        player.IncCountCards("t1", 100);
+        player.IncreaseTankLevel("t1");
+        Assert.True(player.IsAvailableUpgradeTank("t1"));
+        player.IncreaseTankLevel("t1");
+        Assert.False(player.IsAvailableUpgradeTank("t1"));
     }
 }

@@ -1,75 +1,20 @@
 using System.Linq;
 using Tanks.Complete;
 using UnityEngine;
-using UnityEngine.AI;
 using Xunit;
 
 // The skills' jobs; the hero, made by GameManager, has the skill on its prefab.
 public class SkillsTests : WorldTest
 {
-    HeroTank hero;
-
-    static GameObject Prefab(string name, string layer = "Default")
-    {
-        GameObject go = Engine.CreatePrefab(name);
-        go.layer = LayerMask.NameToLayer(layer);
-        return go;
-    }
-
-    static T Fx<T>(string name) where T : Component
-    {
-        return Prefab(name).AddComponent<T>();
-    }
-
-    static T[] All<T>() where T : Object
-    {
-        return Object.FindObjectsOfType<T>();
-    }
-
-    static Transform Child(string name, Transform parent)
-    {
-        Transform child = new GameObject(name).transform;
-        child.SetParent(parent);
-        return child;
-    }
-
-    static void Trigger(GameObject go, float radius)
-    {
-        SphereCollider col = go.AddComponent<SphereCollider>();
-        col.radius = radius;
-        col.isTrigger = true;
-    }
-
     T Level<T>(System.Action<T> setup = null) where T : BaseSkill
     {
-        SoundManager sound = new GameObject("SoundManager").AddComponent<SoundManager>();
-        sound._sound = sound.gameObject.AddComponent<AudioSource>();
-
-        GameObject go = Prefab("Hero", "Hero");
-        go.tag = "Hero";
-        go.AddComponent<BoxCollider>();
-        HeroTank prefab = go.AddComponent<HeroTank>();
-        prefab.rigidBody = go.AddComponent<Rigidbody>();
-        prefab.rigidBody.useGravity = false;
-        prefab.heroParams = new HeroParams { health = 200 };
+        HeroTank prefab = HeroPrefab(200);
         prefab.initialMat = new Material((Shader)null);
-        prefab.turret = Child("Turret", go.transform);
         prefab.turret.gameObject.AddComponent<MeshFilter>().sharedMesh = new Mesh();
         prefab.turret.gameObject.AddComponent<MeshRenderer>().sharedMaterial = prefab.initialMat;
-        prefab.spawnerBulletTransform = prefab.turret;
-        T skill = go.AddComponent<T>();
+        T skill = prefab.gameObject.AddComponent<T>();
         setup?.Invoke(skill);
-
-        new GameObject("HeroTanksManager").AddComponent<HeroTanksManager>().tanks = new[] { new TankInfo { id = "t1", prefab = go } };
-        new GameObject("PlayerManager").AddComponent<PlayerManager>().garage.selectedPlayTankId = "t1";
-
-        GameManager manager = new GameObject("GameManager").AddComponent<GameManager>();
-        manager.empMainFX = Prefab("EMP").transform;
-        manager.empElectrizedFX = Fx<ParticleSystem>("Electrized");
-        manager.invisibilityMat = new Material((Shader)null);
-        hero = manager.hero;
-        hero.enabledAttack = false;
-        Engine.Step();
+        Level(prefab);
         return hero.GetComponent<T>();
     }
 
@@ -83,40 +28,15 @@ public class SkillsTests : WorldTest
         go.AddComponent<BoxCollider>();
         extras?.Invoke(go);
         EnemyTank enemy = go.AddComponent<EnemyTank>();
-        enemy.agent = go.AddComponent<NavMeshAgent>();
+        enemy.agent = go.AddComponent<UnityEngine.AI.NavMeshAgent>();
         return enemy;
-    }
-
-    static T Shot<T>(string layer, float speed = 0f) where T : BaseBullet
-    {
-        GameObject go = Prefab("Shot", layer);
-        Trigger(go, 0.1f);
-        T shot = go.AddComponent<T>();
-        shot.m_rb = go.GetComponent<Rigidbody>();
-        shot.m_rb.useGravity = false;
-        shot.startSpeed = speed;
-        return shot;
-    }
-
-    static void Charge(PowerChargeSkill skill, string layer)
-    {
-        GameObject go = Prefab("Ejector", layer);
-        Trigger(go, 1.5f);
-        go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
-        skill.ejectorPrefab = go.AddComponent<PowerChargeEjector>();
-        skill.damage = 30;
-        skill.stunDuration = 2;
-        skill.chargeDistance = 10f;
-        skill.obstacles = LayerMask.GetMask("Default");
     }
 
     static Turret TurretPrefab(string layer, string bulletLayer)
     {
-        Turret turret = Fx<Turret>("Turret");
-        turret.gameObject.layer = LayerMask.NameToLayer(layer);
+        Turret turret = Prefab("Turret", layer).AddComponent<Turret>();
         turret.turret = Child("Head", turret.transform);
-        turret.spawnerBulletTransform = Child("Gun", turret.turret);
-        turret.spawnerBulletTransform.localPosition = new Vector3(0, 0, 1.5f);
+        turret.spawnerBulletTransform = Child("Gun", turret.turret, Vector3.forward * 1.5f);
         turret.bulletPrefab = Shot<BaseBullet>(bulletLayer, 20f);
         return turret;
     }
@@ -128,7 +48,7 @@ public class SkillsTests : WorldTest
         {
             s.healthKoef = 0.25f;
             s.timeDuration = 2f;
-            s.fxPrefab = Fx<StickToTarget>("ShieldFX").gameObject;
+            s.fxPrefab = Prefab<StickToTarget>("ShieldFX").gameObject;
         });
         skill.Activate(Vector2.zero);
         Assert.Equal(50, hero.heroParams.energyShield);
@@ -146,7 +66,7 @@ public class SkillsTests : WorldTest
         AirDropSkill skill = Level<AirDropSkill>(s =>
         {
             s.dropBoxesCount = 3;
-            s.dropBox = Fx<SphereCollider>("Box").transform;
+            s.dropBox = Prefab<SphereCollider>("Box").transform;
         });
         skill.Activate(Vector2.zero);
         Assert.Equal(3, All<SphereCollider>().Length);
@@ -159,8 +79,8 @@ public class SkillsTests : WorldTest
         AirSupportSkill skill = Level<AirSupportSkill>(s =>
         {
             s.missileCount = 5;
-            s.airSupportSpawnerPrefab = Fx<AirSupportManager>("AirSupport");
-            s.airSupportSpawnerPrefab.missilePrefab = Shot<BaseBullet>("BulletHero");
+            s.airSupportSpawnerPrefab = Prefab<AirSupportManager>("AirSupport");
+            s.airSupportSpawnerPrefab.missilePrefab = Shot<BaseBullet>("BulletHero", 0f);
         });
         hero.heroParams.koefAttackDamage = 2f;
         skill.Activate(new Vector2(1, 0));
@@ -175,7 +95,7 @@ public class SkillsTests : WorldTest
     [Fact]
     public void BlindnessDisorientsEnemiesInRadius()
     {
-        BlindnessSkill skill = Level<BlindnessSkill>(s => s.iconSpawner = Fx<BlindAuraSpawner>("Aura"));
+        BlindnessSkill skill = Level<BlindnessSkill>(s => s.iconSpawner = Prefab<BlindAuraSpawner>("Aura"));
         EnemyTank near = Enemy(new Vector3(5, 0, 0));
         EnemyTank far = Enemy(new Vector3(20, 0, 0));
         skill.Activate(Vector2.zero);
@@ -194,8 +114,8 @@ public class SkillsTests : WorldTest
         {
             s.timeDuration = 3f;
             s.doubleDamageMat = new Material((Shader)null);
-            s.doubleDamageAura = Fx<ParticleSystem>("Aura");
-            s.doubleDamageGunFX = Fx<ParticleSystem>("GunFX");
+            s.doubleDamageAura = Prefab<ParticleSystem>("Aura");
+            s.doubleDamageGunFX = Prefab<ParticleSystem>("GunFX");
         });
         MeshRenderer body = hero.turret.GetComponent<MeshRenderer>();
         skill.Activate(Vector2.zero);
@@ -214,7 +134,7 @@ public class SkillsTests : WorldTest
         EnemyTank enemy = Enemy(new Vector3(5, 0, 0));
         EnemyHomingMissile prefab = Shot<EnemyHomingMissile>("EnemyBullets");
         prefab.engineFire = prefab.gameObject.AddComponent<ParticleSystem>();
-        EnemyHomingMissile missile = Object.Instantiate(prefab, new Vector3(0, 1, 4), Quaternion.identity);
+        EnemyHomingMissile missile = Spawn(prefab, new Vector3(0, 1, 4));
         skill.Activate(Vector2.zero);
         Assert.True(enemy.isSilinced && enemy.isRooted);
         Assert.Equal(5f, enemy.GetComponentsInChildren<ParticleSystem>().Single().main.duration);
@@ -224,7 +144,7 @@ public class SkillsTests : WorldTest
     [Fact]
     public void EnrageRaisesAndRestoresParams()
     {
-        EnrageSkill skill = Level<EnrageSkill>(s => s.berserkerAura = Fx<ParticleSystem>("Aura"));
+        EnrageSkill skill = Level<EnrageSkill>(s => s.berserkerAura = Prefab<ParticleSystem>("Aura"));
         float reload = hero.reloadDuration;
         skill.Activate(Vector2.zero);
         Assert.Equal(new[] { 1.5f, 1.25f, reload / 1.25f }, new[] { hero.heroParams.koefAttackDamage, hero.koefIncomeDamage, hero.reloadDuration });
@@ -237,7 +157,7 @@ public class SkillsTests : WorldTest
     {
         InvisibilitySkill skill = Level<InvisibilitySkill>(s =>
         {
-            FakeHeroTank fake = Fx<FakeHeroTank>("Decoy");
+            FakeHeroTank fake = Prefab<FakeHeroTank>("Decoy");
             fake.turretModelMesh = Child("Turret", fake.transform).gameObject.AddComponent<MeshFilter>();
             fake.baseModelMesh = Child("Base", fake.transform).gameObject.AddComponent<MeshFilter>();
             fake.turretModelMesh.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
@@ -260,7 +180,7 @@ public class SkillsTests : WorldTest
         LaserDronesSkill skill = Level<LaserDronesSkill>(s =>
         {
             s.timeDuration = 2f;
-            s.scriptPrefab = Fx<LaserDroneSquadron>("Drones");
+            s.scriptPrefab = Prefab<LaserDroneSquadron>("Drones");
         });
         EnemyTank near = Enemy(new Vector3(4, 0, 0));
         EnemyTank far = Enemy(new Vector3(8, 0, 0));
@@ -319,16 +239,15 @@ public class SkillsTests : WorldTest
     public void EnemyPowerChargeStunsTheHero()
     {
         Level<BaseSkill>();
-        PowerChargeSkill charge = null;
         EnemyTank enemy = Enemy(new Vector3(6, 0, 0), go =>
         {
-            charge = go.AddComponent<PowerChargeSkill>();
+            PowerChargeSkill charge = go.AddComponent<PowerChargeSkill>();
             charge.isEnemy = true;
             charge.cooldown = 100f;
             charge.enemyTelegraphSprite = new GameObject("Telegraph");
             Charge(charge, "Enemies");
         });
-        charge.SkillMain(hero.transform.position - enemy.transform.position);
+        enemy.GetComponent<PowerChargeSkill>().SkillMain(hero.transform.position - enemy.transform.position);
         Engine.Run(1.6f);
         Assert.Equal(170f, hero.GetCurrentHealth());
         Assert.False(hero.enabledMove);
@@ -341,6 +260,8 @@ public class SkillsTests : WorldTest
         PowerWaveSkill skill = Level<PowerWaveSkill>(s =>
         {
             s.pushDistance = 5f;
+            s.wallDamage = 20;
+            s.stunDuration = 2f;
             GameObject go = Prefab("Wave", "BulletHero");
             go.AddComponent<Rigidbody>().useGravity = false;
             s.ejectorPrefab = go.AddComponent<PowerWaveEjector>();
@@ -349,13 +270,16 @@ public class SkillsTests : WorldTest
             s.ejectorPrefab.col.direction = 0;
             s.ejectorPrefab.fxContainer = Child("FX", go.transform);
         });
-        EnemyTank enemy = Enemy(new Vector3(0, 0, 5));
-        BaseBullet bullet = Object.Instantiate(Shot<BaseBullet>("EnemyBullets"), new Vector3(0.5f, 0, 3), Quaternion.identity);
+        // The second enemy is pushed into a wall, which stuns and hurts it.
+        EnemyTank enemy = Enemy(new Vector3(0, 0, 5)), walled = Enemy(new Vector3(-1.5f, 0, 6));
+        new GameObject("Wall").AddComponent<BoxCollider>().transform.position = new Vector3(-1.5f, 0, 9);
+        BaseBullet bullet = Spawn(Shot<BaseBullet>("EnemyBullets", 0f), new Vector3(0.5f, 0, 3));
         skill.Activate(new Vector2(0, 1));
         Engine.Run(0.3f);
         Assert.True(bullet == null);
         Assert.True(enemy.isRooted && !enemy.agent.enabled);
         Engine.Run(1.5f);
+        Assert.True(walled.isSilinced && walled.health == 80 && walled.transform.position.z < 8f);
         Assert.True(enemy.transform.position.z > 10f);
         Assert.True(enemy.agent.enabled && !enemy.isRooted && enemy.GetComponent<Rigidbody>() == null);
     }
@@ -366,7 +290,7 @@ public class SkillsTests : WorldTest
         RepairSkill skill = Level<RepairSkill>(s =>
         {
             s.timeDuration = 3f;
-            s.effectRepairPrefab = Fx<ParticleSystem>("Heal").gameObject;
+            s.effectRepairPrefab = Prefab<ParticleSystem>("Heal").gameObject;
         });
         hero.TakeDamage(150, null);
         skill.Activate(Vector2.zero);
@@ -383,8 +307,8 @@ public class SkillsTests : WorldTest
     {
         TeleportSkill skill = Level<TeleportSkill>(s =>
         {
-            s.teleportationPlaceFX = Fx<ParticleSystem>("Place");
-            s.teleportationTrailFX = Fx<ParticleSystem>("Trail");
+            s.teleportationPlaceFX = Prefab<ParticleSystem>("Place");
+            s.teleportationTrailFX = Prefab<ParticleSystem>("Trail");
         });
         hero.transform.position = new Vector3(0, 0.5f, 0);
         skill.Activate(new Vector2(0, 1));
@@ -396,17 +320,16 @@ public class SkillsTests : WorldTest
     public void TurretsFireForTheirLifetime()
     {
         TurretSkill skill = Level<TurretSkill>(s => s.turrel = TurretPrefab("Default", "BulletHero"));
-        TurretSkill enemySkill = null;
         EnemyTank near = Enemy(new Vector3(0, 0, 6));
         EnemyTank far = Enemy(new Vector3(-9, 0, 0), go =>
         {
-            enemySkill = go.AddComponent<TurretSkill>();
+            TurretSkill enemySkill = go.AddComponent<TurretSkill>();
             enemySkill.isEnemy = true;
             enemySkill.cooldown = 100f;
             enemySkill.turrel = TurretPrefab("Enemies", "EnemyBullets");
         });
         skill.Activate(Vector2.zero);
-        enemySkill.Activate(Vector2.zero);
+        far.GetComponent<TurretSkill>().Activate(Vector2.zero);
         Engine.Run(0.9f);
         Assert.True(near.health < 100 && far.health == 100);
         Assert.True(hero.GetCurrentHealth() < 200f);
