@@ -44,6 +44,25 @@ public class GameManager : MonoBehaviour
         isHeroAlive = true;
     }
 
+    /// <summary>
+    /// The nearest enemy within radius of position, or null.
+    /// </summary>
+    public EnemyTank GetClosestEnemy(Vector3 position, float radius)
+    {
+        EnemyTank closest = null;
+        float closestSqr = radius * radius;
+        foreach (EnemyTank enemy in enemies)
+        {
+            float sqr = (enemy.transform.position - position).sqrMagnitude;
+            if (sqr <= closestSqr)
+            {
+                closestSqr = sqr;
+                closest = enemy;
+            }
+        }
+        return closest;
+    }
+
     public void PauseGame()
     {
         isPauseGame = true;

@@ -91,18 +91,8 @@ public class HeroTank : BaseTank
     /// </summary>
     public Transform GetClosestTarget()
     {
-        Transform closest = null;
-        float closestSqr = attackRadius * attackRadius;
-        foreach (EnemyTank enemy in GameManager.instance.enemies)
-        {
-            float sqr = (enemy.transform.position - transform.position).sqrMagnitude;
-            if (sqr <= closestSqr)
-            {
-                closestSqr = sqr;
-                closest = enemy.transform;
-            }
-        }
-        return closest;
+        EnemyTank closest = GameManager.instance.GetClosestEnemy(transform.position, attackRadius);
+        return closest ? closest.transform : null;
     }
 
     public override void TakeDamage(int damage, BaseBullet bullet)

@@ -35,19 +35,7 @@ namespace Tanks.Complete
                 return;
             }
 
-            EnemyTank closest = null;
-            float closestSqrDistance = float.MaxValue;
-            foreach (Collider col in Physics.OverlapSphere(transform.position, attackRadius, GameManager.enemyLayer))
-            {
-                EnemyTank enemyTank = col.GetComponent<EnemyTank>();
-                float sqrDistance = (col.transform.position - transform.position).sqrMagnitude;
-                if (enemyTank && sqrDistance < closestSqrDistance)
-                {
-                    closestSqrDistance = sqrDistance;
-                    closest = enemyTank;
-                }
-            }
-
+            EnemyTank closest = GameManager.instance.GetClosestEnemy(transform.position, attackRadius);
             if (closest)
             {
                 nextDamageTime = Time.time + damageInterval;

@@ -51,17 +51,7 @@ public class Turret : MonoBehaviour
             return null;
         }
 
-        Transform closest = null;
-        float closestSqrDistance = float.MaxValue;
-        foreach (Collider col in Physics.OverlapSphere(transform.position, attackRadius, GameManager.enemyLayer))
-        {
-            float sqrDistance = (col.transform.position - transform.position).sqrMagnitude;
-            if (sqrDistance < closestSqrDistance)
-            {
-                closestSqrDistance = sqrDistance;
-                closest = col.transform;
-            }
-        }
-        return closest;
+        EnemyTank closest = GameManager.instance.GetClosestEnemy(transform.position, attackRadius);
+        return closest ? closest.transform : null;
     }
 }
