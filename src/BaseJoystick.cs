@@ -16,7 +16,6 @@ public abstract class BaseJoystick : MonoBehaviour, IPointerDownHandler, IDragHa
 
 	public void Start()
 	{
-		rectTransform = GetComponent<RectTransform>();
 		startCenterPosition = centerJoystick.rectTransform.position;
 	}
 

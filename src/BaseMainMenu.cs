@@ -267,8 +267,7 @@ public class BaseMainMenu : MonoBehaviour
 
     public void ClickBack()
     {
-        // Only Garage, MainMenu and Shop are handled; coming back from Inventory or having no
-        // history does nothing.
+        // Having no history does nothing.
         if (oldLoadingSceneString == "Garage")
         {
             OpenGarage();
@@ -280,6 +279,10 @@ public class BaseMainMenu : MonoBehaviour
         else if (oldLoadingSceneString == "Shop")
         {
             OpenShop();
+        }
+        else if (oldLoadingSceneString == "Inventory")
+        {
+            OpenInventory();
         }
     }
 

@@ -181,7 +181,11 @@ public class ChargeBoss : EnemyTank {
 			StartCoroutine(RandomDisorientMovement());
 			StartCoroutine(RandomDisorientShooting());
 		} else {
-			// StopAllCoroutines ended all three states, so all three restart.
+			// StopAllCoroutines ended all three states, so all three restart; a charge or barrage
+			// cut short left the agent stopped.
+			if (!isRooted) {
+				ContinueMovement();
+			}
 			StartCoroutine(MainState());
 			StartCoroutine(Charge());
 			StartCoroutine(Artilery());

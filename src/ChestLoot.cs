@@ -146,7 +146,7 @@ public class ChestLoot : MonoBehaviour
                         for (int j = 0; j < weightRare.Count; j++)
                         {
                             avarageWeight += weightRare[j];
-                            if (avarageWeight >= randomWeight)
+                            if (avarageWeight > randomWeight)
                             {
                                 card = guaranteedLoot.ElementAt(j);
                                 break;

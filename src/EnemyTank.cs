@@ -30,6 +30,12 @@ public class EnemyTank : BaseTank
 
         GameManager.instance.enemies.Add(this);
 
+        // After the skills' own Start, which sets their first cooldown.
+        Invoke("StartEnemySkills", 0f);
+    }
+
+    private void StartEnemySkills()
+    {
         // A disabled skill is one that the tank drives itself (ChargeBoss's charge and mines).
         foreach (BaseSkill skill in GetComponents<BaseSkill>())
         {

@@ -75,6 +75,9 @@ public class GameManager : MonoBehaviour
 
     public void ResumeGame()
     {
+        // Only a paused game has velocities to give back; the win screen resumes an unpaused one.
+        if (!isPauseGame)
+            return;
         isPauseGame = false;
         Time.timeScale = 1f;
         foreach (BaseGameElement element in FindObjectsOfType<BaseGameElement>())

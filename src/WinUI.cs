@@ -88,6 +88,7 @@ public class WinUI : MonoBehaviour
 
         string currentLevelName = PlayerManager.instance.GetCurrentLevelInfo().nameScene;
         LoadingScreenManager.LoadScenes(currentLevelName, NewMainMenu.GetNameMenuInGameScene(currentLevelName), Color.black);
+        SuperWaveSpawner.ResetValues();
     }
 
     public void ClickMenu()

@@ -188,6 +188,7 @@ public class BattleTests : WorldTest
         Assert.InRange(AdsManager.InterstitialAdsTimeRestored(), 478f, 480f);
         Engine.Step();
         Assert.Equal("Level2", SceneManager.GetActiveScene().name);
+        Assert.Equal(0, SuperWaveSpawner.killedEnemies);
     }
 
     [Fact]

@@ -60,6 +60,9 @@ public class CoreJobsTests : WorldTest
         Engine.RunUntil(() => BaseMainMenu.isDoneLoading, 2f);
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         Assert.Equal(2, SceneManager.sceneCount);
+        menu.ClickBack();
+        Engine.RunUntil(() => BaseMainMenu.isDoneLoading, 2f);
+        Assert.Equal("Inventory", SceneManager.GetActiveScene().name);
     }
 
     [Fact]

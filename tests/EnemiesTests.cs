@@ -145,4 +145,16 @@ public class EnemiesTests : WorldTest
         // The boss's own cooldowns run again: it goes to shell from the centre.
         Assert.True(Engine.RunUntil(() => boss.transform.position.magnitude <= 0.1f, 20f));
     }
+
+    [Fact]
+    public void ChargeBossBlindedMidChargeMovesAgain()
+    {
+        hero.transform.position = new Vector3(0, 0, -10);
+        ChargeBoss boss = Spawn(Boss(), new Vector3(0, 0, 8), 180);
+        Assert.True(Engine.RunUntil(() => boss.chargeSkill.enemyTelegraphSprite.activeSelf, 6f));
+        boss.AddStatusEffect(1f, EnemyTank.StatusEffect.blind);
+        hero.transform.position = new Vector3(30, 0, -30);
+        // Out of its sight now, it drives after the hero again.
+        Assert.True(Engine.RunUntil(() => Distance(boss) < 20f, 6f));
+    }
 }

@@ -281,7 +281,7 @@ public class MenuTests : MenuWorld
         ChestLoot chestLoot = Loot(TypeChest.Drop);
         chestLoot.RefreshGenerateLoot();
         Assert.Equal(new[] { 50, 3, 5 }, new[] { player.inventory.gold, player.inventory.gems, player.GetCountCardsForTank("t1") + player.GetCountCardsForTank("t2") });
-        Assert.True(player.GetCountCardsForTank("t1") >= 1 && player.GetCountCardsForTank("t2") >= 1);
+        Assert.True(player.GetCountCardsForTank("t1") >= 1 && player.GetCountCardsForTank("t2") > 1);
 
         LootFromChestCell[] cells = chestLoot.scrollRect.content.GetComponentsInChildren<LootFromChestCell>();
         Assert.Equal(4, cells.Length);

@@ -18,7 +18,7 @@ public class SkillsTests : WorldTest
         return hero.GetComponent<T>();
     }
 
-    // Its skills come before the tank on its object.
+    // Its skills come after the tank on its object.
     static EnemyTank Enemy(Vector3 at, System.Action<GameObject> extras = null)
     {
         GameObject go = new GameObject("Enemy");
@@ -26,9 +26,9 @@ public class SkillsTests : WorldTest
         go.layer = LayerMask.NameToLayer("Enemies");
         go.transform.position = at;
         go.AddComponent<BoxCollider>();
-        extras?.Invoke(go);
         EnemyTank enemy = go.AddComponent<EnemyTank>();
         enemy.agent = go.AddComponent<UnityEngine.AI.NavMeshAgent>();
+        extras?.Invoke(go);
         return enemy;
     }
 
