@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics, written from the project's own calls, not Unity's source: no solver.
+// Stand-in for Unity's physics, written from the project's own calls, not Unity's source: no solver, only a body that runs into a wall stops.
 using System.Collections.Generic;
 
 namespace UnityEngine
