@@ -3,15 +3,12 @@ namespace UnityEngine
 {
     public enum ThreadPriority
     {
-        Low = 0,
-        BelowNormal = 1,
-        Normal = 2,
         High = 4
     }
 
     public static class Application
     {
-        public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
+        public static ThreadPriority backgroundLoadingPriority;
 
         public static bool isPlaying
         {

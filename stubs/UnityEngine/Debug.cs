@@ -11,16 +11,6 @@ namespace UnityEngine
             Console.WriteLine(message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Console.WriteLine(message);
-        }
-
-        public static void LogWarning(object message)
-        {
-            Console.WriteLine("Warning: " + message);
-        }
-
         public static void LogWarning(object message, Object context)
         {
             Console.WriteLine("Warning: " + message);

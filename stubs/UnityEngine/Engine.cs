@@ -19,7 +19,7 @@ namespace UnityEngine
         internal static List<SceneData> scenes = new List<SceneData>();
         internal static SceneData activeScene;
         internal static SceneData buildScene;
-        internal static SceneData dontDestroyScene = new SceneData("DontDestroyOnLoad");
+        internal static SceneData dontDestroyScene;
         internal static Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
         internal static List<Action> pendingSceneOps = new List<Action>();
         internal static List<KeyValuePair<Object, double>> pendingDestroys = new List<KeyValuePair<Object, double>>();

@@ -1,13 +1,11 @@
 // Stand-in for the Unity engine, written from the project's own calls, not from Unity's source.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
     public enum SendMessageOptions
     {
-        RequireReceiver = 0,
         DontRequireReceiver = 1
     }
 
@@ -23,10 +21,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
         public int layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, Engine.buildScene ?? Engine.activeScene)
         {
@@ -66,11 +60,6 @@ namespace UnityEngine
             }
         }
 
-        public Scene scene
-        {
-            get { return new Scene(sceneData); }
-        }
-
         /// <summary>The scene of the root object; null for a prefab template.</summary>
         internal SceneData sceneData
         {
@@ -87,11 +76,6 @@ namespace UnityEngine
                 SceneData scene = sceneData;
                 return scene != null && scene.isLoaded;
             }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
         }
 
         public void SetActive(bool value)
@@ -229,17 +213,17 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>()
         {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
+            T[] all = GetComponentsInChildren<T>();
             return all.Length > 0 ? all[0] : default(T);
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             List<T> list = new List<T>();
             foreach (GameObject part in Hierarchy())
-                if (includeInactive || part.activeInHierarchy)
+                if (part.activeInHierarchy)
                     list.AddRange(part.GetComponents<T>());
             return list.ToArray();
         }
@@ -255,25 +239,12 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
         /// <summary>Calls the named method on every MonoBehaviour of this object.</summary>
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            bool received = false;
             foreach (Component c in components.ToArray())
                 if (c is MonoBehaviour mb && !mb.destroyed)
-                    received |= mb.SendMessageByName(methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                    mb.SendMessageByName(methodName, value);
         }
     }
 
@@ -290,7 +261,6 @@ namespace UnityEngine
         public string tag
         {
             get { return gameObject.tag; }
-            set { gameObject.tag = value; }
         }
 
         public override string name
@@ -311,19 +281,9 @@ namespace UnityEngine
             destroyed = false;
         }
 
-        public bool CompareTag(string tag)
-        {
-            return gameObject.tag == tag;
-        }
-
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
         }
 
         public T[] GetComponents<T>()
@@ -331,24 +291,19 @@ namespace UnityEngine
             return gameObject.GetComponents<T>();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>()
         {
-            return gameObject.GetComponentInChildren<T>(includeInactive);
+            return gameObject.GetComponentInChildren<T>();
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
-            return gameObject.GetComponentsInChildren<T>(includeInactive);
+            return gameObject.GetComponentsInChildren<T>();
         }
 
         public T GetComponentInParent<T>()
         {
             return gameObject.GetComponentInParent<T>();
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            gameObject.SendMessage(methodName, value, options);
         }
     }
 

@@ -5,9 +5,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
-        Escape = 27,
-        Space = 32
+        Escape = 27
     }
 
     /// <summary>Key presses made by the host; each is down for one frame.</summary>

@@ -17,11 +17,6 @@ namespace UnityEngine
     {
         public static string ToJson(object obj)
         {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
             if (obj == null)
                 return "";
             StringBuilder sb = new StringBuilder();
@@ -33,11 +28,6 @@ namespace UnityEngine
         {
             object target = Activator.CreateInstance(typeof(T), true);
             return (T)ReadObject(Parse(json), target);
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            ReadObject(Parse(json), objectToOverwrite);
         }
 
         static JsonElement Parse(string json)

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine, written from the project's own calls, not from Unity's source.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

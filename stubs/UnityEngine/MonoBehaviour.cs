@@ -72,16 +72,15 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the message if this script has it; a returned IEnumerator runs as a coroutine.</summary>
-        internal bool SendMessageByName(string name, object value = null)
+        internal void SendMessageByName(string name, object value = null)
         {
             MethodInfo m = FindMessage(GetType(), name);
             if (m == null)
-                return false;
+                return;
             object[] args = m.GetParameters().Length == 1 ? new object[] { value } : null;
             object result = Engine.Call(m, this, args);
             if (result is IEnumerator routine)
                 StartCoroutine(routine);
-            return true;
         }
 
         public void Invoke(string methodName, float time)
@@ -94,19 +93,9 @@ namespace UnityEngine
             Engine.invokes.Add(new InvokeEntry { owner = this, methodName = methodName, due = Time.timeAsDouble + time, repeat = repeatRate });
         }
 
-        public void CancelInvoke()
-        {
-            Engine.invokes.RemoveAll(e => e.owner == this);
-        }
-
         public void CancelInvoke(string methodName)
         {
             Engine.invokes.RemoveAll(e => e.owner == this && e.methodName == methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return Engine.invokes.Exists(e => e.owner == this);
         }
 
         public bool IsInvoking(string methodName)
@@ -121,19 +110,13 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
             MethodInfo m = FindMessage(GetType(), methodName);
             if (m == null)
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            object[] args = m.GetParameters().Length == 1 ? new object[] { value } : null;
-            return Run((IEnumerator)m.Invoke(this, args), methodName);
+            return Run((IEnumerator)m.Invoke(this, null), methodName);
         }
 
         Coroutine Run(IEnumerator routine, string methodName)
@@ -155,13 +138,6 @@ namespace UnityEngine
                 routine.Stop();
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Engine.coroutines.ToArray())
-                if (c.owner == this && c.routine == routine)
-                    c.Stop();
-        }
-
         /// <summary>Stops only the coroutines that were started by this name.</summary>
         public void StopCoroutine(string methodName)
         {
@@ -175,11 +151,6 @@ namespace UnityEngine
             foreach (Coroutine c in Engine.coroutines.ToArray())
                 if (c.owner == this)
                     c.Stop();
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's particle system, written from the project's own calls (not Unity's source).
-// Nothing is drawn: it keeps whether it plays and its duration.
+// Nothing is drawn: it keeps its duration.
 namespace UnityEngine
 {
     public enum ParticleSystemStopBehavior
@@ -25,26 +25,14 @@ namespace UnityEngine
 
         float mainDuration = 5f;
 
-        public bool isPlaying { get; private set; }
-
         public MainModule main { get { return new MainModule(this); } }
 
         public void Play(bool withChildren = true)
         {
-            SetPlaying(true, withChildren);
         }
 
         public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
         {
-            SetPlaying(false, withChildren);
-        }
-
-        void SetPlaying(bool value, bool withChildren)
-        {
-            isPlaying = value;
-            if (withChildren)
-                foreach (ParticleSystem child in GetComponentsInChildren<ParticleSystem>())
-                    child.isPlaying = value;
         }
     }
 }

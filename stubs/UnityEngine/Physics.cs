@@ -5,16 +5,15 @@ namespace UnityEngine
 {
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum QueryTriggerInteraction { UseGlobal, Ignore }
 
-    public enum RigidbodyInterpolation { None, Interpolate }
+    public enum RigidbodyInterpolation { Interpolate = 1 }
 
-    public enum CollisionDetectionMode { Discrete, Continuous }
+    public enum CollisionDetectionMode { Continuous = 1 }
 
     [System.Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezePositionY = 4,
         FreezeRotationX = 16,
         FreezeRotationY = 32,
@@ -243,12 +242,9 @@ namespace UnityEngine
             ignoredLayers.Clear();
         }
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        public static void IgnoreLayerCollision(int layer1, int layer2)
         {
-            if (ignore)
-                ignoredLayers.Add((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
-            else
-                ignoredLayers.Remove((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+            ignoredLayers.Add((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
         }
 
         // One fixed step: bodies move, then every pair that begins to touch gets its messages.

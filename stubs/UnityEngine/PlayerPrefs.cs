@@ -19,21 +19,10 @@ namespace UnityEngine
             values[key] = value;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
+        public static string GetString(string key)
         {
             object value;
-            return values.TryGetValue(key, out value) && value is float f ? f : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            values[key] = value;
-        }
-
-        public static string GetString(string key, string defaultValue = "")
-        {
-            object value;
-            return values.TryGetValue(key, out value) && value is string s ? s : defaultValue;
+            return values.TryGetValue(key, out value) && value is string s ? s : "";
         }
 
         public static void SetString(string key, string value)
@@ -46,18 +35,9 @@ namespace UnityEngine
             return values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            values.Remove(key);
-        }
-
         public static void DeleteAll()
         {
             values.Clear();
-        }
-
-        public static void Save()
-        {
         }
     }
 }

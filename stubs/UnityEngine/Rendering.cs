@@ -18,17 +18,10 @@ namespace UnityEngine
 
     public class Shader : Object
     {
-        public static Shader Find(string name)
-        {
-            Shader shader = new Shader();
-            shader.name = name;
-            return shader;
-        }
     }
 
     public class Material : Object
     {
-        public Color color = Color.white;
         public Texture mainTexture;
         Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 
@@ -40,15 +33,8 @@ namespace UnityEngine
         public Material(Material source)
         {
             name = source.name;
-            color = source.color;
             mainTexture = source.mainTexture;
             offsets = new Dictionary<string, Vector2>(source.offsets);
-        }
-
-        public Vector2 mainTextureOffset
-        {
-            get { return GetTextureOffset("_MainTex"); }
-            set { SetTextureOffset("_MainTex", value); }
         }
 
         public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
@@ -83,7 +69,6 @@ namespace UnityEngine
                 }
                 return shared;
             }
-            set { shared = value; }
         }
     }
 

@@ -29,16 +29,6 @@ namespace UnityEngine
             get { return unscaledFrameDeltaTime; }
         }
 
-        public static float unscaledTime
-        {
-            get { return (float)unscaledTimeAsDouble; }
-        }
-
-        public static float realtimeSinceStartup
-        {
-            get { return (float)unscaledTimeAsDouble; }
-        }
-
         internal static void Reset()
         {
             timeAsDouble = 0;

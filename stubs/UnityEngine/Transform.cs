@@ -66,7 +66,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         public Vector3 lossyScale
@@ -77,7 +76,6 @@ namespace UnityEngine
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value); }
         }
 
         public Vector3 right
@@ -110,7 +108,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentValue; }
-            set { SetParent(value, true); }
         }
 
         public Transform root
@@ -121,11 +118,6 @@ namespace UnityEngine
         public int childCount
         {
             get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
         }
 
         public IEnumerator GetEnumerator()
@@ -166,13 +158,12 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The UI's transform: anchors, pivot and size; anchoredPosition is the local position's x and y.
+    /// The UI's transform: anchors and size; anchoredPosition is the local position's x and y.
     /// </summary>
     public sealed class RectTransform : Transform
     {
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta = new Vector2(100f, 100f);
 
         internal RectTransform()
@@ -187,7 +178,7 @@ namespace UnityEngine
 
         public Rect rect
         {
-            get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); }
+            get { return new Rect(sizeDelta.x, sizeDelta.y); }
         }
     }
 }

@@ -105,13 +105,11 @@ namespace UnityEngine.UI
     {
         public bool interactable = true;
         public ColorBlock colors;
-        Image targetImage;
 
-        /// <summary>The graphic the button tints; the Image on its own object unless set.</summary>
+        /// <summary>The graphic the button tints: the Image on its own object.</summary>
         public Image image
         {
-            get { return targetImage != null ? targetImage : GetComponent<Image>(); }
-            set { targetImage = value; }
+            get { return GetComponent<Image>(); }
         }
     }
 
