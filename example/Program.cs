@@ -80,6 +80,7 @@ static class Program
         SoundManager soundManager = sound.AddComponent<SoundManager>();
         soundManager._music = sound.AddComponent<AudioSource>();
         soundManager._sound = sound.AddComponent<AudioSource>();
+        soundManager.inGameMusic = new[] { new AudioClip() };
         sound.SetActive(true);
 
         HeroTank hero = Tank<HeroTank>("Hero", "Hero");

@@ -27,14 +27,12 @@ public abstract class BaseJoystick : MonoBehaviour, IPointerDownHandler, IDragHa
 	public void OnDrag(PointerEventData data)
 	{
 		Vector2 offset = Vector2.ClampMagnitude(data.position - (Vector2)startCenterPosition, maxRadius);
-		lastCenterPosition = offset;
 		centerJoystick.rectTransform.position = startCenterPosition + new Vector3(offset.x, offset.y, 0f);
 		TouchMoved(data, offset / maxRadius);
 	}
 
 	public void OnPointerUp(PointerEventData data)
 	{
-		lastCenterPosition = Vector2.zero;
 		centerJoystick.rectTransform.position = startCenterPosition;
 		TouchEnded(data, startCenterPosition);
 	}

@@ -28,11 +28,12 @@ public abstract class BaseTank : BaseGameElement
     public abstract void TakeDamage(int damage, BaseBullet bullet);
 
     /// <summary>
-    /// Deals dps per second, in a hit every interval, for duration seconds.
+    /// Deals dps per second, in a hit every interval, for duration seconds. It runs on the
+    /// GameManager, so that the tank stopping its own coroutines (Disorient) doesn't end it.
     /// </summary>
     public void AddDoT(int dps, float duration, float interval)
     {
-        StartCoroutine(DoT(dps, duration, interval));
+        GameManager.instance.StartCoroutine(DoT(dps, duration, interval));
     }
 
     private IEnumerator DoT(int dps, float duration, float interval)
@@ -40,6 +41,8 @@ public abstract class BaseTank : BaseGameElement
         for (float time = interval; time <= duration + 0.0001f; time += interval)
         {
             yield return new WaitForSeconds(interval);
+            if (this == null)
+                yield break;
             TakeDamage(Mathf.RoundToInt(dps * interval), null);
         }
     }

@@ -175,17 +175,22 @@ public class ChargeBoss : EnemyTank {
 	public override void Disorient() {
 		if (isDisoriented) {
 			StopAllCoroutines();
+			// A charge telegraph or a barrage cut short leaves the agent stopped, the telegraph
+			// shown and the barrage's zero stopping distance.
+			inCharge = false;
+			artillerySkill = false;
+			agent.stoppingDistance = stopDistance;
+			chargeSkill.enemyTelegraphSprite.SetActive(false);
+			if (!isRooted) {
+				ContinueMovement();
+			}
 			if (agent.hasPath) {
 				agent.ResetPath();
 			}
 			StartCoroutine(RandomDisorientMovement());
 			StartCoroutine(RandomDisorientShooting());
 		} else {
-			// StopAllCoroutines ended all three states, so all three restart; a charge or barrage
-			// cut short left the agent stopped.
-			if (!isRooted) {
-				ContinueMovement();
-			}
+			// StopAllCoroutines ended all three states, so all three restart.
 			StartCoroutine(MainState());
 			StartCoroutine(Charge());
 			StartCoroutine(Artilery());

@@ -44,6 +44,12 @@ public class GameManager : MonoBehaviour
         isHeroAlive = true;
     }
 
+    void Start()
+    {
+        // Play random in-game music on start, as the main menu does with its own tracks
+        SoundManager.instance.ChangeMusic(SoundManager.instance.inGameMusic[Random.Range(0, SoundManager.instance.inGameMusic.Length)]);
+    }
+
     /// <summary>
     /// The nearest enemy within radius of position, or null.
     /// </summary>

@@ -13,5 +13,4 @@ public class GameProgressData
     public List<TankSavedData> tanks = new List<TankSavedData>();
     public int currentLevel = 1;
     public int countOpenedLevels = 1;
-    public int countCompletedLevels;
 }

@@ -13,6 +13,6 @@ public class HeroParams
 
     public int CalculateDamage(int damage)
     {
-        return (int)(damage * koefAttackDamage);
+        return Mathf.RoundToInt(damage * koefAttackDamage);
     }
 }

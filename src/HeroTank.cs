@@ -79,6 +79,8 @@ public class HeroTank : BaseTank
 
         BaseBullet bullet = Instantiate(bulletPrefab, spawnerBulletTransform.position, rotation);
         bullet.damage = heroParams.CalculateDamage(bullet.damage);
+        if (bullet is TargetBullet targetBullet)
+            targetBullet.SetTarget(target);
 
         if (shootFX)
             shootFX.Play();
@@ -100,7 +102,7 @@ public class HeroTank : BaseTank
         if (!GameManager.isHeroAlive || heroParams.isImmortal)
             return;
 
-        damage = (int)(damage * koefIncomeDamage);
+        damage = Mathf.RoundToInt(damage * koefIncomeDamage);
 
         // The energy shield takes what it can before the health does.
         int absorbed = Mathf.Min(heroParams.energyShield, damage);

@@ -76,11 +76,10 @@ public class PlayerManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Records the level, opens the next one and selects it.
+    /// Opens the level after it and selects that one.
     /// </summary>
     public void CompleteLevel(int number)
     {
-        progress.countCompletedLevels = Mathf.Max(progress.countCompletedLevels, number);
         int next = Mathf.Min(number + 1, levels.Length);
         progress.countOpenedLevels = Mathf.Max(progress.countOpenedLevels, next);
         progress.currentLevel = next;

@@ -49,10 +49,14 @@ public class SuperWaveSpawner : MonoBehaviour
             yield return null;
         } while (!(menuInGame = FindObjectOfType<MenuInGame>()));
 
-        for (currentWaveIndex = startWaveIndex; currentWaveIndex < waves.Count; currentWaveIndex++)
+        for (int i = startWaveIndex; i < waves.Count; i++)
         {
-            WavesRandomizerContainer wave = waves[currentWaveIndex];
-            WavesProgressBar.MoveWaveProgressBarTo(currentWaveIndex);
+            // The waves go on behind the game-over panel, which opens later, but the wave in which
+            // the hero died stays current: a repair resumes it.
+            if (GameManager.isHeroAlive)
+                currentWaveIndex = i;
+            WavesRandomizerContainer wave = waves[i];
+            WavesProgressBar.MoveWaveProgressBarTo(i);
             WavesProgressBar.ContinueWaveProgressBar();
 
             SpawnPreset(wave.randomWavesContainer[Random.Range(0, wave.randomWavesContainer.Count)]);
@@ -60,10 +64,9 @@ public class SuperWaveSpawner : MonoBehaviour
             yield return new WaitForSeconds(wave.waveDuration);
 
             // The first chest drops once half of the waves are over.
-            if ((currentWaveIndex + 1) * 2 >= waves.Count)
+            if ((i + 1) * 2 >= waves.Count)
                 isGenerateFirstChest = true;
         }
-        currentWaveIndex = waves.Count - 1;
         WavesProgressBar.StopWaveProgressBar();
 
         while (GameManager.instance.enemies.Count > 0)

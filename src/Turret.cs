@@ -35,7 +35,11 @@ public class Turret : MonoBehaviour
         if (Time.time >= nextShootTime)
         {
             nextShootTime = Time.time + reloadDuration;
-            Instantiate(bulletPrefab, spawnerBulletTransform.position, Quaternion.LookRotation(heading));
+            BaseBullet bullet = Instantiate(bulletPrefab, spawnerBulletTransform.position, Quaternion.LookRotation(heading));
+            if (bullet is TargetBullet targetBullet)
+            {
+                targetBullet.SetTarget(target);
+            }
         }
     }
 

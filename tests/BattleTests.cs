@@ -166,36 +166,44 @@ public class BattleTests : WorldTest
     [Fact]
     public void WinScreenShowsStatsChestsAndPacesAds()
     {
-        Battle(() => new[] { Wave(0f, null) });
+        Battle(() => new[] { Wave(1.5f, null) });
         GameManager.instance.damageGiven = 120;
         SuperWaveSpawner.killedEnemies = 3;
         WinUI win = menu.winPanel1;
-        Assert.True(Engine.RunUntil(() => win.gameObject.activeSelf, 1f));
+        Assert.True(Engine.RunUntil(() => win.gameObject.activeSelf, 2f));
         Engine.Step();
         Assert.Equal("120", win.damageText.text);
         Assert.Equal("3", win.killedEnemiesText.text);
-        Assert.Equal("00:00:01", win.timeText.text);
+        Assert.Equal("00:00:02", win.timeText.text);
         Assert.Equal(2, player.inventory.chests[0].count);
         Assert.True(hero.heroParams.isImmortal);
         Assert.Equal(2, player.GetCurrentLevel());
+        Engine.Run(1f);
+        Assert.InRange(SoundManager.instance._music.volume, 0.18f, 0.2f);
 
         win.ClickMenu();
         Assert.Equal(1, HZInterstitialAd.showCount);
         Assert.InRange(AdsManager.InterstitialAdsTimeRestored(), 358f, 360f);
         win.chestLoot.rewarded = true;
+        Engine.RegisterScene("Level2", Level);
         win.ClickNextLevel();
         Assert.Equal(1, HZInterstitialAd.showCount);
         Assert.InRange(AdsManager.InterstitialAdsTimeRestored(), 478f, 480f);
         Engine.Step();
         Assert.Equal("Level2", SceneManager.GetActiveScene().name);
         Assert.Equal(0, SuperWaveSpawner.killedEnemies);
+        // The next level's track comes back at full volume.
+        Engine.Run(2.5f);
+        Assert.Same(SoundManager.instance.inGameMusic[0], SoundManager.instance._music.clip);
+        Assert.True(SoundManager.instance._music.volume >= 1f);
     }
 
     [Fact]
     public void GameOverThenRepairResumesTheLostWave()
     {
-        Battle(() => new[] { Wave(1f, null), Wave(100f, null) });
-        Engine.Run(1.5f);
+        // The hero dies 1 s before the first wave ends; the waves go on behind the panel.
+        Battle(() => new[] { Wave(2f, null), Wave(100f, null), Wave(100f, null) });
+        Engine.Run(1f);
         hero.TakeDamage(1000, null);
         Assert.False(GameManager.isHeroAlive);
         Engine.Run(1.9f);
@@ -216,8 +224,19 @@ public class BattleTests : WorldTest
         Assert.Equal(5, player.inventory.gems);
         Engine.Step(2);
         Assert.True(GameManager.isHeroAlive);
-        Assert.Equal(1, SuperWaveSpawner.currentWaveIndex);
+        Assert.Equal(0, SuperWaveSpawner.currentWaveIndex);
         Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void WinBeforeTheGameOverPanelTakesPrecedence()
+    {
+        Battle(() => new[] { Wave(1f, null) });
+        Engine.Run(0.5f);
+        hero.TakeDamage(1000, null);
+        Assert.True(Engine.RunUntil(() => menu.winPanel1.gameObject.activeSelf, 1f));
+        Engine.Run(2f);
+        Assert.False(menu.gameOverPanel.gameObject.activeSelf);
     }
 
     [Fact]
@@ -424,15 +443,19 @@ public class BattleTests : WorldTest
     }
 
     [Fact]
-    public void FireTrapCyclesAndBurnsATankInside()
+    public void FireTrapCyclesAndBurnsTanksInside()
     {
         Battle(null);
+        hero.enabledAttack = false;
+        DamageDealerEnemyTank enemy = Enemy<DamageDealerEnemyTank>();
+        enemy.shotgunBulletPrefab = enemy.bulletPrefab = Shot<BaseBullet>("EnemyBullets");
+        enemy = Spawn(enemy, new Vector3(0, 0, 3));
         BoxCollider col = Make<FireTrap>("FireTrap", trap =>
         {
             BoxCollider box = trap.gameObject.AddComponent<BoxCollider>();
             box.isTrigger = true;
             box.enabled = false;
-            box.size = new Vector3(4, 2, 4);
+            box.size = new Vector3(4, 2, 8);
             Set(trap, "m_col", box);
             Set(trap, "firePS", trap.gameObject.AddComponent<ParticleSystem>());
             Set(trap, "pause", 1f);
@@ -446,8 +469,12 @@ public class BattleTests : WorldTest
         Engine.Run(1.4f);
         Assert.False(col.enabled);
         Assert.Equal(100f, hero.GetCurrentHealth());
-        Engine.Run(1.2f);
+        // Blindness mid-burn stops the enemy's own coroutines, not the burn.
+        Engine.Run(0.7f);
+        enemy.AddStatusEffect(1f, EnemyTank.StatusEffect.blind);
+        Engine.Run(0.5f);
         Assert.Equal(90f, hero.GetCurrentHealth());
+        Assert.Equal(90, enemy.health);
         Assert.False(col.enabled);
         Engine.Run(2.6f);
         Assert.Equal(80f, hero.GetCurrentHealth());

@@ -147,14 +147,22 @@ public class EnemiesTests : WorldTest
     }
 
     [Fact]
-    public void ChargeBossBlindedMidChargeMovesAgain()
+    public void ChargeBossBlindedMidChargeOrBarrageHuntsAgain()
     {
         hero.transform.position = new Vector3(0, 0, -10);
         ChargeBoss boss = Spawn(Boss(), new Vector3(0, 0, 8), 180);
         Assert.True(Engine.RunUntil(() => boss.chargeSkill.enemyTelegraphSprite.activeSelf, 6f));
         boss.AddStatusEffect(1f, EnemyTank.StatusEffect.blind);
         hero.transform.position = new Vector3(30, 0, -30);
+        Engine.Run(1.1f);
+        Assert.False(boss.chargeSkill.enemyTelegraphSprite.activeSelf);
         // Out of its sight now, it drives after the hero again.
         Assert.True(Engine.RunUntil(() => Distance(boss) < 20f, 6f));
+
+        Assert.True(Engine.RunUntil(() => All<ArtilleryStrike>().Length > 0, 12f));
+        boss.AddStatusEffect(1f, EnemyTank.StatusEffect.blind);
+        Engine.Run(1.1f);
+        hero.transform.position = boss.transform.position + new Vector3(25, 0, 0);
+        Assert.True(Engine.RunUntil(() => Distance(boss) < 15f, 5f));
     }
 }

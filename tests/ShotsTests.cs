@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -75,10 +76,16 @@ public class ShotsTests : WorldTest
     [Fact]
     public void BulletTargetAndTargetBulletHomeOnAFlatCourse()
     {
+        // The hero fires its TargetBullet at the enemy, which then drives sideways.
         EnemyTank enemy = Enemy(8, 3);
         BulletTarget bulletTarget = Fire(Armed<BulletTarget>("EnemyBullets", false), 6, 0.5f, 8, 180);
-        TargetBullet targetBullet = Fire(Armed<TargetBullet>("BulletHero"), 0, 0.5f, 2);
-        targetBullet.SetTarget(enemy.transform);
+        hero.spawnerBulletTransform.localPosition = new Vector3(0, 0.5f, 1.5f);
+        hero.bulletPrefab = Armed<TargetBullet>("BulletHero");
+        hero.reloadDuration = 100f;
+        hero.attackRadius = 10f;
+        Engine.Step();
+        TargetBullet targetBullet = All<TargetBullet>().Single();
+        enemy.transform.position = new Vector3(8, 0, -3);
         Engine.Run(0.3f);
         Assert.Equal(0.5f, bulletTarget.transform.position.y);
         Assert.Equal(0.5f, targetBullet.transform.position.y);

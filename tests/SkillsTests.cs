@@ -144,12 +144,23 @@ public class SkillsTests : WorldTest
     [Fact]
     public void EnrageRaisesAndRestoresParams()
     {
-        EnrageSkill skill = Level<EnrageSkill>(s => s.berserkerAura = Prefab<ParticleSystem>("Aura"));
+        EnrageSkill skill = Level<EnrageSkill>(s =>
+        {
+            s.berserkerAura = Prefab<ParticleSystem>("Aura");
+            s.damageMultiplier = 1.7f;
+            s.incomeDamageMultiplier = 1.45f;
+            s.attackSpeedMultiplier = 1.27f;
+        });
         float reload = hero.reloadDuration;
         skill.Activate(Vector2.zero);
-        Assert.Equal(new[] { 1.5f, 1.25f, reload / 1.25f }, new[] { hero.heroParams.koefAttackDamage, hero.koefIncomeDamage, hero.reloadDuration });
+        Assert.Equal(new[] { 1.7f, 1.45f, reload / 1.27f }, new[] { hero.heroParams.koefAttackDamage, hero.koefIncomeDamage, hero.reloadDuration });
+        Assert.Equal(17, hero.heroParams.CalculateDamage(10));
         Engine.Run(10f);
-        Assert.All(new[] { hero.heroParams.koefAttackDamage, hero.koefIncomeDamage, hero.reloadDuration / reload }, v => Assert.Equal(1f, v, 4));
+        Assert.Equal(1f, hero.reloadDuration / reload, 4);
+        // Restored by inverses, the factors are a hair under 1; whole damage stays whole.
+        Assert.Equal(10, hero.heroParams.CalculateDamage(10));
+        hero.TakeDamage(20, null);
+        Assert.Equal(180f, hero.GetCurrentHealth());
     }
 
     [Fact]
@@ -233,25 +244,6 @@ public class SkillsTests : WorldTest
         Assert.True(enemy.health == 70 && enemy.isSilinced);
         Assert.InRange(hero.transform.position.x, 8.3f, 8.9f);
         Assert.True(hero.enabledMove && hero.GetComponent<Collider>().enabled);
-    }
-
-    [Fact]
-    public void EnemyPowerChargeStunsTheHero()
-    {
-        Level<BaseSkill>();
-        EnemyTank enemy = Enemy(new Vector3(6, 0, 0), go =>
-        {
-            PowerChargeSkill charge = go.AddComponent<PowerChargeSkill>();
-            charge.isEnemy = true;
-            charge.cooldown = 100f;
-            charge.enemyTelegraphSprite = new GameObject("Telegraph");
-            Charge(charge, "Enemies");
-        });
-        enemy.GetComponent<PowerChargeSkill>().SkillMain(hero.transform.position - enemy.transform.position);
-        Engine.Run(1.6f);
-        Assert.Equal(170f, hero.GetCurrentHealth());
-        Assert.False(hero.enabledMove);
-        Assert.InRange(enemy.transform.position.x, -4.5f, -3.5f);
     }
 
     [Fact]

@@ -176,10 +176,11 @@ public abstract class WorldTest : IDisposable
         skill.obstacles = LayerMask.GetMask("Default");
     }
 
-    // Player data as the main menu leaves it: SoundManager, the hero's prefab as the one tank, "t1", selected.
+    // Player data as the main menu leaves it: SoundManager with one level track, the hero's prefab
+    // as the one tank, "t1", selected.
     protected static void Player(HeroTank prefab, params LevelInfo[] levels)
     {
-        Make<SoundManager>("SoundManager");
+        Make<SoundManager>("SoundManager", s => s.inGameMusic = new[] { new AudioClip() });
         Make<HeroTanksManager>("HeroTanksManager", h => h.tanks = new[] { new TankInfo { id = "t1", prefab = prefab.gameObject } });
         Make<PlayerManager>("PlayerManager", p => p.levels = levels).garage.selectedPlayTankId = "t1";
     }

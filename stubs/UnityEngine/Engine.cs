@@ -28,9 +28,18 @@ namespace UnityEngine
         internal static int fixedStepCount;
         static double fixedAccumulator;
 
+        // Only the scenes: what the host set before its first object (layers, their matrix) holds.
         static Engine()
         {
-            Reset();
+            NewScenes();
+        }
+
+        static void NewScenes()
+        {
+            scenes.Clear();
+            dontDestroyScene = new SceneData("DontDestroyOnLoad") { isLoaded = true };
+            activeScene = new SceneData("Host") { isLoaded = true };
+            scenes.Add(activeScene);
         }
 
         public static void Reset()
@@ -38,10 +47,7 @@ namespace UnityEngine
             foreach (GameObject go in objects)
                 go.MarkDestroyed();
             objects.Clear();
-            scenes.Clear();
-            dontDestroyScene = new SceneData("DontDestroyOnLoad") { isLoaded = true };
-            activeScene = new SceneData("Host") { isLoaded = true };
-            scenes.Add(activeScene);
+            NewScenes();
             buildScene = null;
             sceneBuilders.Clear();
             pendingSceneOps.Clear();

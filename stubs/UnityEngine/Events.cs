@@ -4,22 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-
-    [Serializable]
-    public class UnityEvent
-    {
-        List<UnityAction> listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) { listeners.Add(call); }
-
-        public void Invoke()
-        {
-            foreach (UnityAction call in listeners.ToArray())
-                call();
-        }
-    }
 
     [Serializable]
     public class UnityEvent<T0>

@@ -9,6 +9,11 @@ namespace UnityEngine
 
         public int value;
 
+        static LayerMask()
+        {
+            Reset();
+        }
+
         public static implicit operator int(LayerMask mask)
         {
             return mask.value;

@@ -115,12 +115,6 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        [System.Serializable]
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
-
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
     public class ScrollRect : MonoBehaviour
