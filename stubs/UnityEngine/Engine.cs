@@ -123,9 +123,7 @@ namespace UnityEngine
                 fixedAccumulator -= Time.fixedDeltaTime;
                 fixedStepCount++;
                 Time.inFixedStep = true;
-                foreach (MonoBehaviour mb in Behaviours())
-                    if (mb.started && mb.IsRunning)
-                        mb.SendMessageByName("FixedUpdate");
+                SendToStarted("FixedUpdate");
                 ResumeCoroutines(Coroutine.Wait.FixedUpdate);
                 Physics.Simulate(Time.fixedDeltaTime);
                 Time.inFixedStep = false;
@@ -133,22 +131,25 @@ namespace UnityEngine
 
             RunStarts();
 
-            foreach (MonoBehaviour mb in Behaviours())
-                if (mb.started && mb.IsRunning)
-                    mb.SendMessageByName("Update");
+            SendToStarted("Update");
 
             UnityEngine.AI.NavMeshAgent.UpdateAgents(Time.deltaTime);
 
             RunInvokes();
             ResumeCoroutines(Coroutine.Wait.Frame);
 
-            foreach (MonoBehaviour mb in Behaviours())
-                if (mb.started && mb.IsRunning)
-                    mb.SendMessageByName("LateUpdate");
+            SendToStarted("LateUpdate");
 
             ResumeCoroutines(Coroutine.Wait.EndOfFrame);
             RunDestroys();
             Input.EndFrame();
+        }
+
+        static void SendToStarted(string message)
+        {
+            foreach (MonoBehaviour mb in Behaviours())
+                if (mb.started && mb.IsRunning)
+                    mb.SendMessageByName(message);
         }
 
         static void RunStarts()
