@@ -302,10 +302,11 @@ public class ArtemisTankEnemy : EnemyTank
 	}
 
 	Vector3 EmergencyRun() {
-		// Tries 30 random points 30 units away; falls back to Vector3.zero if none lands on the
-		// NavMesh.
+		// Tries 30 random points up to 30 units away at the tank's height; falls back to
+		// Vector3.zero if none lands on the NavMesh.
 		for (int i = 0; i < 30; i++) {
 			Vector3 randomDirection = transform.position + Random.onUnitSphere * 30f;
+			randomDirection.y = transform.position.y;
 
 			NavMeshHit hit;
 			if (NavMesh.SamplePosition(randomDirection, out hit, 1f, agent.areaMask)) {

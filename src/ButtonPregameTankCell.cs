@@ -35,9 +35,7 @@ public class ButtonPregameTankCell : MonoBehaviour {
 		{
 			selectedObj.SetActive(isSelected);	
 		}
-		// The string form of StopCoroutine does not stop a coroutine started from an IEnumerator,
-		// so two scale animations can overlap briefly.
-		StopCoroutine("Selected");
+		StopAllCoroutines();
 		StartCoroutine(Selected(value, 0.1f));
 	}
 

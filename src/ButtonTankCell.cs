@@ -62,7 +62,7 @@ public class ButtonTankCell : MonoBehaviour
         isSelected = value;
         if (selectedObj)
             selectedObj.SetActive(isSelected);
-        StopCoroutine("Selected");
+        StopAllCoroutines();
         StartCoroutine(Selected(value, 0.1f));
         RefreshView();
     }

@@ -142,9 +142,9 @@ public class ChargeBoss : EnemyTank {
 		Quaternion spawnerBulletRotation = spawnerBulletTransform.rotation;
 
 		if (!isDisoriented) {
-			// Leads the target by half a second of velocity plus a random -7 to 6 degree spread;
-			// the integer Range excludes 7.
-			spawnerBulletRotation = Quaternion.LookRotation(GameManager.instance.enemyTarget.rigidBody.position + GameManager.instance.enemyTarget.realVelocity / 2f - transform.position) * Quaternion.Euler(0, Random.Range(-7, 7), 0);
+			// Leads the target by half a second of velocity plus a random -7 to 7 degree spread;
+			// the integer Range excludes its upper bound 8.
+			spawnerBulletRotation = Quaternion.LookRotation(GameManager.instance.enemyTarget.rigidBody.position + GameManager.instance.enemyTarget.realVelocity / 2f - transform.position) * Quaternion.Euler(0, Random.Range(-7, 8), 0);
 		}
 
 		for (int i = -1; i < 2; i++) {
@@ -159,7 +159,7 @@ public class ChargeBoss : EnemyTank {
 
 		// Range(3, 3) on ints always returns 3, so exactly three pellets are fired.
 		for (int i = 0; i < UnityEngine.Random.Range(3, 3); i++) {
-			float randomAngle = Random.Range(-7, 7);
+			float randomAngle = Random.Range(-7, 8);
 			BaseBullet shotgunBullet = Instantiate(shotgunBulletPrefab, spawnBulletPosition, spawnerBulletRotation * Quaternion.Euler(0, randomAngle, 0));
 			// Wider pellets start slower by up to 4, plus jitter scaled by the angle.
 			shotgunBullet.startSpeed = bulletPrefab.startSpeed - Mathf.Abs(Mathf.Clamp(randomAngle, -4, 4)) + Random.Range(-0.2f, 0.2f) * Mathf.Abs(randomAngle) ;

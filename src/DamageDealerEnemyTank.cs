@@ -109,7 +109,7 @@ public class DamageDealerEnemyTank : EnemyTank {
 		if (!isDisoriented) {
 			// Leads the target by half a second of velocity; while disoriented, the tank fires
 			// along the barrel instead.
-			spawnerBulletRotation = Quaternion.LookRotation(GameManager.instance.enemyTarget.rigidBody.position + GameManager.instance.enemyTarget.realVelocity / 2f - transform.position) * Quaternion.Euler(0, Random.Range(-7, 7), 0);
+			spawnerBulletRotation = Quaternion.LookRotation(GameManager.instance.enemyTarget.rigidBody.position + GameManager.instance.enemyTarget.realVelocity / 2f - transform.position) * Quaternion.Euler(0, Random.Range(-7, 8), 0);
 		}
 
 		for (int i = -1; i < 2; i++) {
@@ -122,8 +122,8 @@ public class DamageDealerEnemyTank : EnemyTank {
 			spBullet.damage = (int)(spBullet.damage * damageMultiplier);
 		}
 
-		for (int i = 0; i < UnityEngine.Random.Range(10, 20); i++) {
-			float randomAngle = Random.Range(-7, 7);
+		for (int i = 0, count = UnityEngine.Random.Range(10, 20); i < count; i++) {
+			float randomAngle = Random.Range(-7, 8);
 			BaseBullet shotgunBullet = Instantiate(shotgunBulletPrefab, spawnBulletPosition, spawnerBulletRotation * Quaternion.Euler(0, randomAngle, 0));
 			// Wider pellets start slower by up to 4, plus jitter scaled by the angle.
 			shotgunBullet.startSpeed = bulletPrefab.startSpeed - Mathf.Abs(Mathf.Clamp(randomAngle, -4, 4)) + Random.Range(-0.2f, 0.2f) * Mathf.Abs(randomAngle);

@@ -11,6 +11,9 @@ public class EnemyHomingMissile : BaseBullet
     float randomOffset;
 
     Vector3 targetVect;
+    // Destroy waits for the end of the frame, so a second collider touched in the same step must
+    // not explode it again.
+    bool exploded;
     public Transform engine;
     public ParticleSystem engineFire;
 
@@ -56,11 +59,12 @@ public class EnemyHomingMissile : BaseBullet
 
     private void OnTriggerEnter(Collider other)
     {
-        // Passes through reflect barriers without exploding.
-        if (other.gameObject.tag == "ReflectBarrier")
+        // Passes through reflect barriers without exploding, and explodes only once.
+        if (other.gameObject.tag == "ReflectBarrier" || exploded)
         {
             return;
         }
+        exploded = true;
 
         // Area damage hits only the hero layer, whatever the trigger touched.
         Collider[] cols = Physics.OverlapSphere(m_rb.position, aoeRadius, GameManager.heroLayer);

@@ -7,9 +7,17 @@ public class ExplosionBullet : BaseBullet
     public float explosionRadius = 5.0f;
     [SerializeField]
     float soundVolume = 1.0f;
+    // Destroy waits for the end of the frame, so a second enemy hit in the same step must not
+    // explode it again.
+    bool exploded;
 
     public override void DestroyBullet()
     {
+        if (exploded)
+        {
+            return;
+        }
+        exploded = true;
         // Only the enemy layer is damaged, and each collider is expected to carry an EnemyTank.
         Collider[] cols = Physics.OverlapSphere(transform.position, explosionRadius, GameManager.enemyLayer);
         foreach (Collider col in cols)

@@ -15,6 +15,8 @@ public class HomingMissile : BaseBullet
 
     Vector3 targetVect;
     bool lookingForTarget;
+    // Destroy waits for the end of the frame, so a second trigger or fixed step must not explode again.
+    bool exploded;
 
     // Start is called before the first frame update
     void Start()
@@ -120,6 +122,11 @@ public class HomingMissile : BaseBullet
 
     void ExplodeAoE()
     {
+        if (exploded)
+        {
+            return;
+        }
+        exploded = true;
         Collider[] cols = Physics.OverlapSphere(m_rb.position, aoeRadius, GameManager.enemyLayer);
         foreach (Collider col in cols)
         {

@@ -5,6 +5,7 @@ public class Mine : BaseBullet
     [SerializeField]
     private AudioClip explosionSound;
     public float aoeRadius = 1f;
+    bool exploded;
 
     // Start is called before the first frame update
     void Start()
@@ -16,8 +17,15 @@ public class Mine : BaseBullet
 
     private void OnTriggerEnter(Collider other)
     {
+        // Destroy waits for the end of the frame, so a second collider touched in the same step
+        // must not set the mine off again.
+        if (exploded)
+        {
+            return;
+        }
         if (other.tag == "Enemy")
         {
+            exploded = true;
             Collider[] cols = Physics.OverlapSphere(transform.position, aoeRadius, GameManager.enemyLayer);
             foreach (Collider col in cols)
             {
@@ -32,6 +40,7 @@ public class Mine : BaseBullet
         // mine still explodes but deals no damage.
         if (LayerMask.LayerToName((other.gameObject.layer)) == "Hero")
         {
+            exploded = true;
             Collider[] cols = Physics.OverlapSphere(transform.position, aoeRadius, GameManager.heroLayer);
             if (!GameManager.instance.hero.heroParams.isReflectBarrier)
             {

@@ -177,10 +177,9 @@ public class NewMainMenu : MonoBehaviour
         if (chestLoot)
         {
             chestLoot.gameObject.SetActive(true);
+            chestLoot.typeChest = typeChest;
+            chestLoot.RefreshGenerateLoot();
         }
-
-        chestLoot.typeChest = typeChest;
-        chestLoot.RefreshGenerateLoot();
     }
 
     public void HideChestLoot()

@@ -87,7 +87,12 @@ public class SoundManager : MonoBehaviour {
 	// Change music volume smoothly
 	public void ChangeMusicVolume(float volume) 
 	{
-		StartCoroutine(VolChanging(volume));
+		// Stops a running fade, as ChangeMusic does, so the two never push the volume apart.
+		if (musicCor != null) 
+		{
+			StopCoroutine(musicCor);
+		}
+		musicCor = StartCoroutine(VolChanging(volume));
 	}
 
 	//Меняем громкость фоновой музыки

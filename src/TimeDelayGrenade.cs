@@ -5,6 +5,9 @@ public class TimeDelayGrenade : BaseBullet
     public AudioClip explosionSound;
     public float aoeRadius = 1f;
     public float timer = 2;
+    // Destroy waits for the end of the frame, so a second enemy hit in the same step must not
+    // explode it again.
+    bool exploded;
     void Start()
     {
         // Explodes after the timer, or sooner on hitting an enemy.
@@ -25,6 +28,11 @@ public class TimeDelayGrenade : BaseBullet
     }
     void ExplodeAoE()
     {
+        if (exploded)
+        {
+            return;
+        }
+        exploded = true;
         SoundManager.instance.PlaySound(explosionSound, 1f);
         Collider[] cols = Physics.OverlapSphere(m_rb.position, aoeRadius, GameManager.enemyLayer);
         foreach (Collider col in cols)

@@ -118,8 +118,8 @@ public class WavesManager : MonoBehaviour
 		}
 
 		// Draws weighted random tanks until the budget or the list runs out; a tank too costly for
-		// the remaining power is dropped from the list. The total weight is not recalculated after
-		// removals, so a draw can return null and simply repeat.
+		// the remaining power is dropped from the list, and its weight from the total. A draw
+		// returns null only when no tank left has a weight of one or more, which ends the wave.
 		while (enemies.Count > 0 && powerWave > 0)
 		{
 			EnemyInfo enemy = GetRandomEnemy(enemies, sumWeights);
@@ -133,12 +133,18 @@ public class WavesManager : MonoBehaviour
 					if (enemy.tankLimit <= 0)
 					{
 						enemies.Remove(enemy);
+						sumWeights -= (int)enemy.weightForSample;
 					}
 				}
 				else
 				{
 					enemies.Remove(enemy);
+					sumWeights -= (int)enemy.weightForSample;
 				}
+			}
+			else
+			{
+				break;
 			}
 		}
 

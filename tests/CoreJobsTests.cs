@@ -116,6 +116,13 @@ public class CoreJobsTests : WorldTest
 
         sound.MuteMusic(true);
         Assert.True(sound._music.mute);
+
+        // A volume change while a new track fades in takes over from that fade.
+        sound.ChangeMusic(menuTrack);
+        Engine.Run(1f);
+        sound.ChangeMusicVolume(0.2f);
+        Engine.Run(1f);
+        Assert.InRange(sound._music.volume, 0.18f, 0.2f);
     }
 
     [Fact]

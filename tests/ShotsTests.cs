@@ -100,6 +100,8 @@ public class ShotsTests : WorldTest
     public void EnemyHomingMissileSteersThroughTheBarrierIntoTheHero()
     {
         Trigger(new GameObject("Barrier"), 3f).gameObject.tag = "ReflectBarrier";
+        // A crate where the hero stands: the missile touches both in one step and explodes once.
+        Make<BoxCollider>("Crate", c => c.size = new Vector3(2, 2, 2));
         EnemyHomingMissile prefab = Armed<EnemyHomingMissile>("EnemyBullets");
         prefab.startSpeed = 5f;
         prefab.maxSpeed = 10f;
@@ -114,20 +116,26 @@ public class ShotsTests : WorldTest
     [Fact]
     public void ExplosionBulletAndTimeDelayGrenadeHurtEnemiesAround()
     {
-        EnemyTank hit = Enemy(0, 6), near = Enemy(3, 6), far = Enemy(0, 12);
+        // Beside the one hit stands another, touched in the same step; each shot explodes once.
+        EnemyTank hit = Enemy(0, 6), beside = Enemy(0, 6), near = Enemy(3, 6), far = Enemy(0, 12);
         ExplosionBullet bullet = Armed<ExplosionBullet>("BulletHero");
         bullet.explosionRadius = 3f;
         Fire(bullet, 0, 0, 1.5f);
-        TimeDelayGrenade grenade = Armed<TimeDelayGrenade>("BulletHero", false);
-        grenade.aoeRadius = 2f;
-        grenade.timer = 1f;
-        grenade = Fire(grenade, 0, 0, 10);
+        TimeDelayGrenade prefab = Armed<TimeDelayGrenade>("BulletHero", false);
+        prefab.aoeRadius = 2f;
+        prefab.timer = 1f;
+        TimeDelayGrenade grenade = Fire(prefab, 0, 0, 10);
         Engine.Run(0.9f);
         Assert.Equal(new[] { 80, 90, 100 }, new[] { hit.health, near.health, far.health });
         Assert.False(grenade == null);
         Engine.Run(0.2f);
         Assert.Equal(new[] { 80, 90, 90 }, new[] { hit.health, near.health, far.health });
         Assert.True(grenade == null);
+
+        // Thrown into the two side by side, it goes off once.
+        Fire(prefab, 0, 0, 8).m_rb.velocity = new Vector3(0, 0, -10);
+        Engine.Run(0.2f);
+        Assert.Equal(new[] { 70, 70, 90 }, new[] { hit.health, beside.health, near.health });
     }
 
     [Fact]
@@ -159,19 +167,22 @@ public class ShotsTests : WorldTest
     [Fact]
     public void HomingMissileFindsTheEnemyAheadAndExplodes()
     {
-        EnemyTank chosen = Enemy(3, 9), other = Enemy(-4, 4);
+        // Two enemies side by side: the missile touches both in one step and explodes once.
+        EnemyTank chosen = Enemy(3, 9), beside = Enemy(3, 9), other = Enemy(-4, 4);
         HomingMissile prefab = Armed<HomingMissile>("BulletHero");
         prefab.maxSpeed = 10f;
         HomingMissile missile = Fire(prefab, 0, 1, 1.5f);
         Assert.True(Engine.RunUntil(() => missile == null, 2.9f));
         Assert.Equal(90, chosen.health);
+        Assert.Equal(90, beside.health);
         Assert.Equal(100, other.health);
     }
 
     [Fact]
     public void MineArmsThenHurtsEnemiesOrTheHero()
     {
-        EnemyTank enemy = Enemy(5, 0);
+        // Two enemies stand on it as it arms; it goes off once.
+        EnemyTank enemy = Enemy(5, 0), beside = Enemy(5, 0);
         hero.heroParams.koefAttackDamage = 2f;
         Mine prefab = Armed<Mine>("Default");
         prefab.GetComponent<SphereCollider>().radius = 0.5f;

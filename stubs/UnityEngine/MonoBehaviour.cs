@@ -105,7 +105,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            return Run(routine, null);
+            return Run(routine);
         }
 
         public Coroutine StartCoroutine(string methodName)
@@ -116,17 +116,17 @@ namespace UnityEngine
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            return Run((IEnumerator)m.Invoke(this, null), methodName);
+            return Run((IEnumerator)m.Invoke(this, null));
         }
 
-        Coroutine Run(IEnumerator routine, string methodName)
+        Coroutine Run(IEnumerator routine)
         {
             if (!gameObject.activeInHierarchy || destroyed)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { owner = this, routine = routine, methodName = methodName };
+            Coroutine c = new Coroutine { owner = this, routine = routine };
             Engine.coroutines.Add(c);
             c.MoveNext();
             return c;
@@ -136,14 +136,6 @@ namespace UnityEngine
         {
             if (routine != null)
                 routine.Stop();
-        }
-
-        /// <summary>Stops only the coroutines that were started by this name.</summary>
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in Engine.coroutines.ToArray())
-                if (c.owner == this && c.methodName == methodName)
-                    c.Stop();
         }
 
         public void StopAllCoroutines()
