@@ -12,6 +12,10 @@ public class BaseBullet : MonoBehaviour
     
     public Rigidbody m_rb;
 
+    // Destroy waits for the end of the frame, so the shots that explode set this to explode only
+    // once when a second collider is touched, or a second fixed step runs, before then.
+    protected bool exploded;
+
     private void Start()
     {
         m_rb.velocity = transform.forward * startSpeed;

@@ -11,9 +11,6 @@ public class EnemyHomingMissile : BaseBullet
     float randomOffset;
 
     Vector3 targetVect;
-    // Destroy waits for the end of the frame, so a second collider touched in the same step must
-    // not explode it again.
-    bool exploded;
     public Transform engine;
     public ParticleSystem engineFire;
 

@@ -7,9 +7,6 @@ public class ExplosionBullet : BaseBullet
     public float explosionRadius = 5.0f;
     [SerializeField]
     float soundVolume = 1.0f;
-    // Destroy waits for the end of the frame, so a second enemy hit in the same step must not
-    // explode it again.
-    bool exploded;
 
     public override void DestroyBullet()
     {

@@ -15,8 +15,6 @@ public class HomingMissile : BaseBullet
 
     Vector3 targetVect;
     bool lookingForTarget;
-    // Destroy waits for the end of the frame, so a second trigger or fixed step must not explode again.
-    bool exploded;
 
     // Start is called before the first frame update
     void Start()

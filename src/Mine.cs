@@ -5,7 +5,6 @@ public class Mine : BaseBullet
     [SerializeField]
     private AudioClip explosionSound;
     public float aoeRadius = 1f;
-    bool exploded;
 
     // Start is called before the first frame update
     void Start()
@@ -17,8 +16,6 @@ public class Mine : BaseBullet
 
     private void OnTriggerEnter(Collider other)
     {
-        // Destroy waits for the end of the frame, so a second collider touched in the same step
-        // must not set the mine off again.
         if (exploded)
         {
             return;

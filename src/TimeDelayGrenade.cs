@@ -5,9 +5,6 @@ public class TimeDelayGrenade : BaseBullet
     public AudioClip explosionSound;
     public float aoeRadius = 1f;
     public float timer = 2;
-    // Destroy waits for the end of the frame, so a second enemy hit in the same step must not
-    // explode it again.
-    bool exploded;
     void Start()
     {
         // Explodes after the timer, or sooner on hitting an enemy.
