@@ -211,7 +211,7 @@ public class ArtemisTankEnemy : EnemyTank
 
 		// If the lead point is behind an obstacle, the hit point is moved to the nearest NavMesh
 		// point within 4 units.
-		if (Physics.Raycast(GameManager.instance.enemyTarget.transform.position, randomDirection, out hit, randomDirection.magnitude + 2f, (int)GameManager.maskAutoAimRaycast)) {
+		if (Physics.Raycast(GameManager.instance.enemyTarget.transform.position, randomDirection, out hit, randomDirection.magnitude + 2f, GameManager.maskAutoAimRaycast)) {
 			if (NavMesh.SamplePosition(hit.point, out navMeshHit, 4f, agent.areaMask)) {
 				whereWeHit = navMeshHit.position;
 			}

@@ -124,7 +124,7 @@ public class ChargeBoss : EnemyTank {
 
 		RaycastHit hit;
 
-		if (result < sqrAttackRadius && Physics.Raycast(transform.position, headingToPlayer, out hit, attackRadius, (int)GameManager.maskEnemyAimRaycast)) {
+		if (result < sqrAttackRadius && Physics.Raycast(transform.position, headingToPlayer, out hit, attackRadius, GameManager.maskEnemyAimRaycast)) {
 			// Line of sight holds only if the first thing the ray hits is tagged "Hero".
 			if (hit.collider.tag == "Hero") {
 				isVisualContactWithPlayer = true;
@@ -311,7 +311,7 @@ public class ChargeBoss : EnemyTank {
 
 		NavMeshHit navMeshHit;
 
-		if (Physics.Raycast(GameManager.instance.enemyTarget.transform.position, randomDirection, out hit, randomDirection.magnitude + 2f, (int)GameManager.maskAutoAimRaycast)) {
+		if (Physics.Raycast(GameManager.instance.enemyTarget.transform.position, randomDirection, out hit, randomDirection.magnitude + 2f, GameManager.maskAutoAimRaycast)) {
 			if (NavMesh.SamplePosition(hit.point, out navMeshHit, 4f, agent.areaMask)) {
 				whereWeHit = navMeshHit.position;
 			}

@@ -269,7 +269,7 @@ public class ChestLoot : MonoBehaviour
         // Rounds up: 4 entries give RoundToInt(1.33) = 1, which is below 1.33, so 2 rows; 5
         // entries give 2 rows.
         int countRows = Mathf.RoundToInt(loot.Count / 3f);
-        if ((float)countRows < (float)loot.Count / 3f)
+        if (countRows < loot.Count / 3f)
             countRows++;
         scrollRect.content.sizeDelta = new Vector2(scrollRect.content.sizeDelta.x,
             (prefabLootChestCell.rect.height + spaceBetweenRows) * countRows);

@@ -89,7 +89,7 @@ public class DamageDealerEnemyTank : EnemyTank {
 
 		RaycastHit hit;
 
-		if (result < sqrAttackRadius && Physics.Raycast(transform.position, headingToPlayer, out hit, attackRadius, (int)GameManager.maskEnemyAimRaycast)) {
+		if (result < sqrAttackRadius && Physics.Raycast(transform.position, headingToPlayer, out hit, attackRadius, GameManager.maskEnemyAimRaycast)) {
 			if (hit.collider.tag == "Hero") {
 				isVisualContactWithPlayer = true;
 			}

@@ -18,7 +18,7 @@ public class PowerChargeEjector : MonoBehaviour {
 
 
 	void Start() {
-		fxMat = ((MeshRenderer)GetComponent<MeshRenderer> ()).sharedMaterial;
+		fxMat = GetComponent<MeshRenderer> ().sharedMaterial;
 		StartCoroutine (FXGrow ());
 	}
 
@@ -143,7 +143,7 @@ public class PowerChargeSkill : BaseSkill {
 		float stopTime = Time.time + direction.magnitude / speed;
 		Vector3 velocity = direction.normalized * speed;
 
-		PowerChargeEjector ejector = Instantiate (ejectorPrefab, transform) as PowerChargeEjector;
+		PowerChargeEjector ejector = Instantiate (ejectorPrefab, transform);
 		ejector.damage = damage;
 		ejector.duration = stunDuration;
 		ejector.stopTime = stopTime;
@@ -181,7 +181,7 @@ public class PowerChargeSkill : BaseSkill {
 
 		float stopTime = Time.time + direction.magnitude / speed;
 
-		PowerChargeEjector ejector = Instantiate (ejectorPrefab, transform) as PowerChargeEjector;
+		PowerChargeEjector ejector = Instantiate (ejectorPrefab, transform);
 		ejector.damage = GameManager.instance.hero.heroParams.CalculateDamage(damage);
 		ejector.duration = stunDuration;
 		ejector.stopTime = stopTime;

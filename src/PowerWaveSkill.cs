@@ -138,7 +138,7 @@ public class PowerWaveSkill : BaseSkill
 
 		// The wave spawns one unit ahead of the hero, facing the cast direction.
 		PowerWaveEjector ejector = Instantiate (ejectorPrefab, GameManager.instance.hero.rigidBody.position + direction.normalized,
-			Quaternion.LookRotation(direction)) as PowerWaveEjector;
+			Quaternion.LookRotation(direction));
 		ejector.wallDamage = wallDamage;
 		ejector.stunDuration = stunDuration;
 		ejector.pushDistance = pushDistance;

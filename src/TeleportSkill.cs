@@ -13,7 +13,7 @@ public class TeleportSkill : BaseSkill
 
 		ParticleSystem fx;
 
-		fx = Instantiate(teleportationPlaceFX, GameManager.instance.hero.rigidBody.position, teleportationPlaceFX.transform.rotation) as ParticleSystem;
+		fx = Instantiate(teleportationPlaceFX, GameManager.instance.hero.rigidBody.position, teleportationPlaceFX.transform.rotation);
 		Destroy(fx.gameObject, 1f);
 
 		SoundManager.instance.PlaySound(skillSound, soundVolume);
@@ -56,7 +56,7 @@ public class TeleportSkill : BaseSkill
 				t.enabled = true;
 			}
 
-			fx = Instantiate(teleportationPlaceFX, to, teleportationPlaceFX.transform.rotation) as ParticleSystem;
+			fx = Instantiate(teleportationPlaceFX, to, teleportationPlaceFX.transform.rotation);
 			Destroy(fx.gameObject, 1f);
 
 			Vector3 positionDifference = (to - from) / 2f;
