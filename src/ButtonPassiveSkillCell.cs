@@ -30,7 +30,6 @@ public class ButtonPassiveSkillCell : MonoBehaviour {
 	{
 		string garageTankId = PlayerManager.instance.garage.selectedGarageTankId;
 		TankSavedData tankSavedData = PlayerManager.instance.GetTankData(garageTankId);
-		TankInfo tankInfo = HeroTanksManager.instance.GetTankInfo(garageTankId);
 		// The icon is opaque once the selected garage tank's level reaches the level that opens
 		// the skill's first rank, otherwise faded to 20% alpha.
 		if (skill.ranks[0].levelOpened <= tankSavedData.level)

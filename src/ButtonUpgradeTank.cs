@@ -66,8 +66,6 @@ public class ButtonUpgradeTank : MonoBehaviour
         price = HeroTanksManager.instance.GetCountGoldForUpgrade(tankInfo.rarity, tankData.level + 1);
         countCardsForUpgrade = HeroTanksManager.instance.GetCountCardsForUpgrade(tankData.level + 1);
         textUpgradePrice.text = "" + price;
-        int countPlayerGolds = PlayerManager.instance.inventory.gold;
-        int playerCards = PlayerManager.instance.GetCountCardsForTank(selectedTankId);
         RectTransform rt = textUpgradePrice.GetComponent<RectTransform>();
         // Places the price text to the left of a fixed point, 50 units plus its own width, so
         // longer numbers grow leftwards.

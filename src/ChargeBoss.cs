@@ -218,7 +218,6 @@ public class ChargeBoss : EnemyTank {
 	IEnumerator Charge() {
 		inCharge = false;
 		StartCoroutine(SkillCooldown());
-		float cooldown = chargeSkill.cooldown;
 		while (true) {
 			float distance = Vector3.Distance(gameObject.transform.position, GameManager.instance.hero.transform.position);
 			// Charges only when close enough, off cooldown, in sight and not already in an
