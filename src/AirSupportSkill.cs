@@ -7,9 +7,9 @@ public class AirSupportSkill : BaseSkill
     
     public override void SkillMain(Vector3 direction)
     {
-        AirSupportManager go = Instantiate(airSupportSpawnerPrefab, transform.position, Quaternion.LookRotation(direction));
+        AirSupportManager airSupport = Instantiate(airSupportSpawnerPrefab, transform.position, Quaternion.LookRotation(direction));
         // Must be set before the manager's Start runs, because Start uses it to space the
         // missiles.
-        go.missileCount = missileCount;
+        airSupport.missileCount = missileCount;
     }
 } 

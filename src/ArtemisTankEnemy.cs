@@ -25,11 +25,11 @@ public class ArtemisTankEnemy : EnemyTank
 	public Rigidbody shellPrefab;
 
 	/// <summary>
-	/// Squared radii let distance checks use sqrMagnitude without a square root; sqrAttakRadius is
+	/// Squared radii let distance checks use sqrMagnitude without a square root; sqrAttackRadius is
 	/// scaled while the gun is deployed.
 	/// </summary>
-	private float sqrAttakRadius;
-	private float sqrMinAttackRaduis;
+	private float sqrAttackRadius;
+	private float sqrMinAttackRadius;
 
 	//провести выстрел и приземлить его 
 	private float telegraphTiming;
@@ -51,8 +51,8 @@ public class ArtemisTankEnemy : EnemyTank
 	void Start() {
 		base.Start();
 
-		sqrAttakRadius = Mathf.Pow(attackRadius, 2);
-		sqrMinAttackRaduis = Mathf.Pow(minAttackRaduis, 2);
+		sqrAttackRadius = Mathf.Pow(attackRadius, 2);
+		sqrMinAttackRadius = Mathf.Pow(minAttackRaduis, 2);
 
 		// Read from the strike prefab so the lead on the target matches how long the strike takes
 		// to land.
@@ -205,22 +205,22 @@ public class ArtemisTankEnemy : EnemyTank
 		// Leads the target by its velocity over the strike delay, scaled by 0.5 to 1.2.
 		Vector3 whereWeHit = GameManager.instance.enemyTarget.rigidBody.position + GameManager.instance.enemyTarget.realVelocity * telegraphTiming * Random.Range(0.5f, 1.2f);
 		RaycastHit hit;
-		Vector3 randomDirection = whereWeHit - GameManager.instance.enemyTarget.transform.position;
+		Vector3 leadDirection = whereWeHit - GameManager.instance.enemyTarget.transform.position;
 
 		NavMeshHit navMeshHit;
 
 		// If the lead point is behind an obstacle, the hit point is moved to the nearest NavMesh
 		// point within 4 units.
-		if (Physics.Raycast(GameManager.instance.enemyTarget.transform.position, randomDirection, out hit, randomDirection.magnitude + 2f, GameManager.maskAutoAimRaycast)) {
+		if (Physics.Raycast(GameManager.instance.enemyTarget.transform.position, leadDirection, out hit, leadDirection.magnitude + 2f, GameManager.maskAutoAimRaycast)) {
 			if (NavMesh.SamplePosition(hit.point, out navMeshHit, 4f, agent.areaMask)) {
 				whereWeHit = navMeshHit.position;
 			}
 		}
 
 		// The integer Range(1, 4) gives a scatter of 1, 2 or 3 units.
-		Vector2 random = Random.insideUnitCircle * Random.Range(1, 4);
+		Vector2 scatter = Random.insideUnitCircle * Random.Range(1, 4);
 
-		BaseBullet spBullet = Instantiate(bulletPrefab, new Vector3(whereWeHit.x + random.x, 0f, whereWeHit.z + random.y), Quaternion.LookRotation(headingToPlayer));
+		BaseBullet spBullet = Instantiate(bulletPrefab, new Vector3(whereWeHit.x + scatter.x, 0f, whereWeHit.z + scatter.y), Quaternion.LookRotation(headingToPlayer));
 		
 		spBullet.damage = (int)(spBullet.damage * damageMultiplier);
 	}
@@ -228,9 +228,9 @@ public class ArtemisTankEnemy : EnemyTank
 	void UpdateDistanceToPlayer() {
 		headingToPlayer = GameManager.instance.enemyTarget.transform.position - transform.position;
 
-		float result = headingToPlayer.sqrMagnitude;
+		float sqrDistance = headingToPlayer.sqrMagnitude;
 		// In range means minAttackRaduis <= distance <= attackRadius.
-		isPlayerInAttackRadius = result <= sqrAttakRadius && result >= sqrMinAttackRaduis;
+		isPlayerInAttackRadius = sqrDistance <= sqrAttackRadius && sqrDistance >= sqrMinAttackRadius;
 
 		if (isPlayerInAttackRadius) {
 			// Clearing the other flags keeps only one distance state true at a time.
@@ -244,14 +244,14 @@ public class ArtemisTankEnemy : EnemyTank
 			}
 
 		} else {
-			isPlayerTooClose = result < sqrMinAttackRaduis;
+			isPlayerTooClose = sqrDistance < sqrMinAttackRadius;
 
 			// Waiting distance is a band just past the attack radius, measured in squared units:
 			// radius 30 gives 900 < d² < 1300.
-			isPlayerInWaitingDistance = result > sqrAttakRadius && result < sqrAttakRadius + 20 * 20;
+			isPlayerInWaitingDistance = sqrDistance > sqrAttackRadius && sqrDistance < sqrAttackRadius + 20 * 20;
 			// Any distance beyond the attack radius counts as too far, so this overlaps with the
 			// waiting band.
-			isPlayerTooFarAway = result >= sqrAttakRadius;
+			isPlayerTooFarAway = sqrDistance >= sqrAttackRadius;
 
 		}
 
@@ -305,11 +305,11 @@ public class ArtemisTankEnemy : EnemyTank
 		// Tries 30 random points up to 30 units away at the tank's height; falls back to
 		// Vector3.zero if none lands on the NavMesh.
 		for (int i = 0; i < 30; i++) {
-			Vector3 randomDirection = transform.position + Random.onUnitSphere * 30f;
-			randomDirection.y = transform.position.y;
+			Vector3 randomPoint = transform.position + Random.onUnitSphere * 30f;
+			randomPoint.y = transform.position.y;
 
 			NavMeshHit hit;
-			if (NavMesh.SamplePosition(randomDirection, out hit, 1f, agent.areaMask)) {
+			if (NavMesh.SamplePosition(randomPoint, out hit, 1f, agent.areaMask)) {
 				return hit.position;
 				
 			}
@@ -320,7 +320,7 @@ public class ArtemisTankEnemy : EnemyTank
 	void DeployGun() {
 		// Range grows by 1.6 while deployed; HideGun multiplies by 0.625 (1/1.6) to undo it, so
 		// both calls must stay paired.
-		sqrAttakRadius *= 1.6f;
+		sqrAttackRadius *= 1.6f;
 	
 		animator.SetTrigger("deployGun");
 
@@ -333,7 +333,7 @@ public class ArtemisTankEnemy : EnemyTank
 	}
 
 	void HideGun() {
-		sqrAttakRadius *= 0.625f;
+		sqrAttackRadius *= 0.625f;
 		
 		isGunDeployed = false;
 
@@ -374,7 +374,7 @@ public class ArtemisTankEnemy : EnemyTank
 				animator.SetTrigger("hideGun");
 			}
 			// The deployed range goes with the gun, also when GunDeployed was still pending.
-			sqrAttakRadius = Mathf.Pow(attackRadius, 2);
+			sqrAttackRadius = Mathf.Pow(attackRadius, 2);
 			if (agent.hasPath) {
 				agent.ResetPath();
 			}

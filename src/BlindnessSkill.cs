@@ -21,9 +21,9 @@ public class BlindnessSkill : BaseSkill
             SoundManager.instance.PlaySound(skillSound, soundVolume);
 
             // The aura is centred on the hero, while the overlap test uses this object's position.
-            BlindAuraSpawner blindAuraPrefab = Instantiate(iconSpawner, GameManager.instance.hero.transform.position, Quaternion.identity);
-            blindAuraPrefab.radius = radius;
-            blindAuraPrefab.duration = timeDuration;
+            BlindAuraSpawner blindAura = Instantiate(iconSpawner, GameManager.instance.hero.transform.position, Quaternion.identity);
+            blindAura.radius = radius;
+            blindAura.duration = timeDuration;
         }
     }
 }

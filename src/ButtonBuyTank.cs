@@ -58,15 +58,15 @@ public class ButtonBuyTank : MonoBehaviour {
 		// Shortfall in cards, e.g. 10 needed with 4 owned costs 6 times the card gem price.
 		text1.text = "for "+(countCardsForUpgrade - countCardsInInventory)+" cards";
 		textBuyPrice.text = "" + (priceCardInGems * (countCardsForUpgrade - countCardsInInventory));
-		// c1: enough cards to unlock outright; c2: enough gems to buy the missing cards. The
-		// button is usable if either holds.
-		bool c1 = (countCardsInInventory >= countCardsForUpgrade);
-		bool c2 = (PlayerManager.instance.inventory.gems >= (countCardsForUpgrade - countCardsInInventory) * priceCardInGems);
+		// The button is usable with enough cards to unlock outright, or with enough gems to buy the
+		// missing cards.
+		bool hasEnoughCards = (countCardsInInventory >= countCardsForUpgrade);
+		bool hasEnoughGems = (PlayerManager.instance.inventory.gems >= (countCardsForUpgrade - countCardsInInventory) * priceCardInGems);
 
-		text1.gameObject.SetActive(!c1);
-		textBuyPrice.gameObject.SetActive(!c1);
-		textUnlock.gameObject.SetActive(c1);
-		SetIsActive(c1 || c2);
+		text1.gameObject.SetActive(!hasEnoughCards);
+		textBuyPrice.gameObject.SetActive(!hasEnoughCards);
+		textUnlock.gameObject.SetActive(hasEnoughCards);
+		SetIsActive(hasEnoughCards || hasEnoughGems);
 	}
 
 	public void Click()

@@ -87,12 +87,12 @@ public class ButtonUpgradeTank : MonoBehaviour
         // Logged after the upgrade, so "Level" is the new level returned by IncreaseTankLevel, and
         // before the refresh, which caches the next level's prices.
         string nameEvent = "UpgradeTank";
-        Dictionary<string, string> parametrs = new Dictionary<string, string>();
-        parametrs.Add("TankID", PlayerManager.instance.garage.selectedGarageTankId);
-        parametrs.Add("Level", "" + level);
-        parametrs.Add("PriceCards", "" + countCardsForUpgrade);
-        parametrs.Add("PriceGold", "" + price);
-        AnalyticsManager.LogEvent(nameEvent, parametrs, false);
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
+        parameters.Add("TankID", PlayerManager.instance.garage.selectedGarageTankId);
+        parameters.Add("Level", "" + level);
+        parameters.Add("PriceCards", "" + countCardsForUpgrade);
+        parameters.Add("PriceGold", "" + price);
+        AnalyticsManager.LogEvent(nameEvent, parameters, false);
 
         GarageTanksScroll garageTankScroll = FindObjectOfType<GarageTanksScroll>();
         if (garageTankScroll)

@@ -41,7 +41,7 @@ public class ChargeBoss : EnemyTank {
 		StartCoroutine(MainState());
 
 		StartCoroutine(Charge());
-		StartCoroutine(Artilery());
+		StartCoroutine(Artillery());
 
 	}
 
@@ -119,12 +119,12 @@ public class ChargeBoss : EnemyTank {
 		// Aims at height 1 so the ray runs parallel to the ground.
 		headingToPlayer = new Vector3(playerPosXZ.x, 1f, playerPosXZ.y) - transform.position;
 
-		float result = headingToPlayer.sqrMagnitude;
+		float sqrDistance = headingToPlayer.sqrMagnitude;
 		isVisualContactWithPlayer = false;
 
 		RaycastHit hit;
 
-		if (result < sqrAttackRadius && Physics.Raycast(transform.position, headingToPlayer, out hit, attackRadius, GameManager.maskEnemyAimRaycast)) {
+		if (sqrDistance < sqrAttackRadius && Physics.Raycast(transform.position, headingToPlayer, out hit, attackRadius, GameManager.maskEnemyAimRaycast)) {
 			// Line of sight holds only if the first thing the ray hits is tagged "Hero".
 			if (hit.collider.tag == "Hero") {
 				isVisualContactWithPlayer = true;
@@ -193,7 +193,7 @@ public class ChargeBoss : EnemyTank {
 			// StopAllCoroutines ended all three states, so all three restart.
 			StartCoroutine(MainState());
 			StartCoroutine(Charge());
-			StartCoroutine(Artilery());
+			StartCoroutine(Artillery());
 		}
 	}
 
@@ -273,7 +273,7 @@ public class ChargeBoss : EnemyTank {
 
 	// 2 -ой скилл арта
 
-	IEnumerator Artilery() {
+	IEnumerator Artillery() {
 		float time = artilleryCooldown;
 		while (true) {
 			time -= Time.deltaTime;
@@ -306,20 +306,20 @@ public class ChargeBoss : EnemyTank {
 	void ArtilleryShoot() {
 		Vector3 whereWeHit = GameManager.instance.enemyTarget.rigidBody.position + GameManager.instance.enemyTarget.realVelocity * Random.Range(0.5f, 1.2f);
 		RaycastHit hit;
-		Vector3 randomDirection = whereWeHit - GameManager.instance.enemyTarget.transform.position;
+		Vector3 leadDirection = whereWeHit - GameManager.instance.enemyTarget.transform.position;
 
 		NavMeshHit navMeshHit;
 
-		if (Physics.Raycast(GameManager.instance.enemyTarget.transform.position, randomDirection, out hit, randomDirection.magnitude + 2f, GameManager.maskAutoAimRaycast)) {
+		if (Physics.Raycast(GameManager.instance.enemyTarget.transform.position, leadDirection, out hit, leadDirection.magnitude + 2f, GameManager.maskAutoAimRaycast)) {
 			if (NavMesh.SamplePosition(hit.point, out navMeshHit, 4f, agent.areaMask)) {
 				whereWeHit = navMeshHit.position;
 			}
 		}
 
 		// Scatter of 1 to 9 units, wider than the Artemis tank's.
-		Vector2 random = Random.insideUnitCircle * Random.Range(1, 10);
+		Vector2 scatter = Random.insideUnitCircle * Random.Range(1, 10);
 
-		BaseBullet spBullet = Instantiate(artBullet, new Vector3(whereWeHit.x + random.x, 0f, whereWeHit.z + random.y), Quaternion.LookRotation(headingToPlayer));
+		BaseBullet spBullet = Instantiate(artBullet, new Vector3(whereWeHit.x + scatter.x, 0f, whereWeHit.z + scatter.y), Quaternion.LookRotation(headingToPlayer));
 
 		spBullet.damage = (int)(artBullet.damage * damageMultiplier);
 	}

@@ -142,11 +142,11 @@ public class ChestLoot : MonoBehaviour
                     {
                         TankInfo card = null;
                         int randomWeight = Random.Range(0, totalWeightRare);
-                        int avarageWeight = 0;
+                        int cumulativeWeight = 0;
                         for (int j = 0; j < weightRare.Count; j++)
                         {
-                            avarageWeight += weightRare[j];
-                            if (avarageWeight > randomWeight)
+                            cumulativeWeight += weightRare[j];
+                            if (cumulativeWeight > randomWeight)
                             {
                                 card = guaranteedLoot.ElementAt(j);
                                 break;
@@ -274,7 +274,7 @@ public class ChestLoot : MonoBehaviour
         scrollRect.content.sizeDelta = new Vector2(scrollRect.content.sizeDelta.x,
             (prefabLootChestCell.rect.height + spaceBetweenRows) * countRows);
         int countCells = 0;
-        foreach (KeyValuePair<string, int> loot1 in loot)
+        foreach (KeyValuePair<string, int> lootItem in loot)
         {
             if (prefabLootChestCell)
             {
@@ -303,20 +303,20 @@ public class ChestLoot : MonoBehaviour
                 if (ownerCell)
                 {
                     Sprite icon = null;
-                    if (loot1.Key == "gold")
+                    if (lootItem.Key == "gold")
                     {
                         icon = spriteIconGold;
                     }
-                    else if (loot1.Key == "gems")
+                    else if (lootItem.Key == "gems")
                     {
                         icon = spriteIconGems;
                     }
                     else
                     {
-                        TankInfo info = HeroTanksManager.instance.GetTankInfo(loot1.Key);
+                        TankInfo info = HeroTanksManager.instance.GetTankInfo(lootItem.Key);
                         icon = info.icon;
                     }
-                    ownerCell.SetData(loot1.Key, loot1.Value, icon);
+                    ownerCell.SetData(lootItem.Key, lootItem.Value, icon);
                 }
             }
         }

@@ -84,12 +84,12 @@ public class DamageDealerEnemyTank : EnemyTank {
 
 		headingToPlayer = new Vector3(playerPosXZ.x, 1f, playerPosXZ.y) - transform.position;
 
-		float result = headingToPlayer.sqrMagnitude;
+		float sqrDistance = headingToPlayer.sqrMagnitude;
 		isVisualContactWithPlayer = false;
 
 		RaycastHit hit;
 
-		if (result < sqrAttackRadius && Physics.Raycast(transform.position, headingToPlayer, out hit, attackRadius, GameManager.maskEnemyAimRaycast)) {
+		if (sqrDistance < sqrAttackRadius && Physics.Raycast(transform.position, headingToPlayer, out hit, attackRadius, GameManager.maskEnemyAimRaycast)) {
 			if (hit.collider.tag == "Hero") {
 				isVisualContactWithPlayer = true;
 			}

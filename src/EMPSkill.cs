@@ -37,8 +37,8 @@ public class EMPSkill : BaseSkill
 
         // Only homing missiles among enemy bullets lose their engines, and other bullets in range
         // are left alone.
-        Collider[] cols2 = Physics.OverlapSphere(transform.position, radius, GameManager.enemyBullets);
-        foreach (var col in cols2)
+        Collider[] bulletCols = Physics.OverlapSphere(transform.position, radius, GameManager.enemyBullets);
+        foreach (var col in bulletCols)
         {
             EnemyHomingMissile enemyHomingMissile = col.gameObject.GetComponent<EnemyHomingMissile>();
             if (enemyHomingMissile != null)

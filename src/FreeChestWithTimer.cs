@@ -22,7 +22,7 @@ public class FreeChestWithTimer : MonoBehaviour
         // The key is prefixed by nameChest, so each chest keeps its own timer. With no saved
         // value, a fresh countdown starts (4 hours = 14400 s) and is saved at once.
         timeForGift = PlayerPrefs.GetInt(nameChest + "TimeToGift", GetCurrentTime() + 3600 * countHoursTimer);
-        SaveTimeForGist();
+        SaveTimeForGift();
         UpdageEverySecond();
     }
 
@@ -31,19 +31,19 @@ public class FreeChestWithTimer : MonoBehaviour
         if (GetLeftSecondsForGift() < 0)
         {
             string nameEvent = "MainMenuOpenChest";
-            Dictionary<string, string> parametrs = new Dictionary<string, string>();
-            parametrs.Add("NameChest", nameChest);
-            AnalyticsManager.LogEvent(nameEvent, parametrs, false);
+            Dictionary<string, string> parameters = new Dictionary<string, string>();
+            parameters.Add("NameChest", nameChest);
+            AnalyticsManager.LogEvent(nameEvent, parameters, false);
 
-            NewMainMenu ownerNMM = FindObjectOfType<NewMainMenu>();
+            NewMainMenu newMainMenu = FindObjectOfType<NewMainMenu>();
             // Only "BigChest" and "SmallChest" open loot. Any other name still resets the timer.
             if (nameChest == "BigChest")
             {
-               ownerNMM.ShowChestLoot(TypeChest.Hours12);
+               newMainMenu.ShowChestLoot(TypeChest.Hours12);
             }
             else if (nameChest == "SmallChest")
             {
-               ownerNMM.ShowChestLoot(TypeChest.Hours4);
+               newMainMenu.ShowChestLoot(TypeChest.Hours4);
             }
 
             IncTimer();
@@ -77,23 +77,23 @@ public class FreeChestWithTimer : MonoBehaviour
     /// </summary>
     public static int GetCurrentTime()
     {
-        DateTime Epoch = new DateTime(2010, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-        double CurrentTime = ( DateTime.UtcNow - Epoch).TotalSeconds;
-        return (int)CurrentTime;
+        DateTime epoch = new DateTime(2010, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        double currentTime = ( DateTime.UtcNow - epoch).TotalSeconds;
+        return (int)currentTime;
     }
 
     public void IncTimer()
     {
         timeForGift = GetCurrentTime() + 3600 * countHoursTimer;
-        SaveTimeForGist();
+        SaveTimeForGift();
     }
 
-    void SaveTimeForGist()
+    void SaveTimeForGift()
     {
         PlayerPrefs.SetInt(nameChest +  "TimeToGift", timeForGift);
     }
 
-    void LoadTimeForGist()
+    void LoadTimeForGift()
     {
         timeForGift = PlayerPrefs.GetInt(nameChest +  "TimeToGift", GetCurrentTime() - 1);
     }

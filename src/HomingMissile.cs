@@ -11,7 +11,7 @@ public class HomingMissile : BaseBullet
 
     float sqrMaxSpeed;
     float targetAngle;
-    float frameCounter;
+    float weavePhase;
 
     Vector3 targetVect;
     bool lookingForTarget;
@@ -20,7 +20,7 @@ public class HomingMissile : BaseBullet
     void Start()
     {
         // The weave phase starts at random so missiles fired together spread apart.
-        frameCounter = Random.Range(0, Mathf.PI * 2);
+        weavePhase = Random.Range(0, Mathf.PI * 2);
         m_rb.velocity = transform.forward * 3;
         // Explodes by itself once its range time runs out, even without a target.
         Invoke("ExplodeAoE", radiusAttack / startSpeed);
@@ -45,8 +45,8 @@ public class HomingMissile : BaseBullet
 
         // Vertical steering that pulls toward y = 3; once the missile falls below y = 0 the value
         // exceeds 3 and it explodes.
-        float missileHeight = 3 - m_rb.position.y;
-        if(missileHeight>3)
+        float heightCorrection = 3 - m_rb.position.y;
+        if(heightCorrection>3)
         {
             ExplodeAoE();
         }
@@ -59,7 +59,7 @@ public class HomingMissile : BaseBullet
             // and fast, it brakes with a backward impulse.
             if (targetVect.sqrMagnitude > 36)
             {
-                targetVect = new Vector3(targetVect.x, missileHeight, targetVect.z);
+                targetVect = new Vector3(targetVect.x, heightCorrection, targetVect.z);
             }
             else if (speedKoef>0.15f)
             {
@@ -69,9 +69,9 @@ public class HomingMissile : BaseBullet
         else
         {
             
-            targetVect = new Vector3(transform.forward.x, missileHeight, transform.forward.z);
-            randHVect = transform.right * Mathf.Sin(frameCounter) * 100f * speedKoef;
-            frameCounter += Time.deltaTime;
+            targetVect = new Vector3(transform.forward.x, heightCorrection, transform.forward.z);
+            randHVect = transform.right * Mathf.Sin(weavePhase) * 100f * speedKoef;
+            weavePhase += Time.deltaTime;
             if (!lookingForTarget)
             {
                 lookingForTarget = true;

@@ -19,15 +19,15 @@ public class MineSkill : BaseSkill
 				oppositeVelocity = -GameManager.instance.hero.transform.forward;
 			}
 
-			Vector3 points = GameManager.instance.hero.rigidBody.position;
+			Vector3 castPosition = GameManager.instance.hero.rigidBody.position;
 
-			Vector3 [] array = new Vector3[countMines];
+			Vector3 [] minePositions = new Vector3[countMines];
 			// This centers the 30-degree fan behind the tank. For 3 mines, center = 30, so the
 			// angles are -30, 0 and 30.
 			float center = (countMines / 2f) * 30f - 15f;
 
 			for (int i = 0; i < countMines; i++) {
-				Vector3 pointToSpawn = points + Quaternion.AngleAxis (30 * i - center, Vector3.up) * (oppositeVelocity * radius);
+				Vector3 pointToSpawn = castPosition + Quaternion.AngleAxis (30 * i - center, Vector3.up) * (oppositeVelocity * radius);
 				UnityEngine.AI.NavMeshHit hit;
 				// The point snaps to the navmesh within 3 units when it can. Y is then flattened
 				// to 0 so the mines sit on the ground plane.
@@ -35,7 +35,7 @@ public class MineSkill : BaseSkill
 					pointToSpawn = hit.position;
 				}
 
-				array [i] = new Vector3 (pointToSpawn.x, 0, pointToSpawn.z);
+				minePositions [i] = new Vector3 (pointToSpawn.x, 0, pointToSpawn.z);
 			}
 
 			SoundManager.instance.PlaySound (skillSound, soundVolume);
@@ -45,32 +45,32 @@ public class MineSkill : BaseSkill
 					if (i != q) {
 						// If two mines snapped to nearly the same spot (closer than about 0.32
 						// units), this one is pushed forward and jittered so they don't stack.
-						if ((array [i] - array [q]).sqrMagnitude < 0.1f) {
-							array [i] += -oppositeVelocity + new Vector3 (Random.Range (-0.5f, 0.5f), 0f, Random.Range (-0.5f, 0.5f));
+						if ((minePositions [i] - minePositions [q]).sqrMagnitude < 0.1f) {
+							minePositions [i] += -oppositeVelocity + new Vector3 (Random.Range (-0.5f, 0.5f), 0f, Random.Range (-0.5f, 0.5f));
 						}
 					}
 				}
 
 				// The mine faces away from the tank's position at cast time.
-				Instantiate (minePrefab, array [i], Quaternion.LookRotation (array[i] - points));
+				Instantiate (minePrefab, minePositions [i], Quaternion.LookRotation (minePositions[i] - castPosition));
 			}
 		} else {
 			// Enemy use skill
 			Vector3 oppositeVelocity = -transform.forward;
 
-			Vector3 points = transform.position;
+			Vector3 castPosition = transform.position;
 
-			Vector3 [] array = new Vector3[countMines];
+			Vector3 [] minePositions = new Vector3[countMines];
 			float center = (countMines / 2f) * 30f - 15f;
 
 			for (int i = 0; i < countMines; i++) {
-				Vector3 pointToSpawn = points + Quaternion.AngleAxis (30 * i - center, Vector3.up) * (oppositeVelocity * radius);
+				Vector3 pointToSpawn = castPosition + Quaternion.AngleAxis (30 * i - center, Vector3.up) * (oppositeVelocity * radius);
 				UnityEngine.AI.NavMeshHit hit;
 				if (UnityEngine.AI.NavMesh.SamplePosition (pointToSpawn, out hit, 3f, UnityEngine.AI.NavMesh.AllAreas)) {
 					pointToSpawn = hit.position;
 				}
 
-				array [i] = new Vector3 (pointToSpawn.x, 0, pointToSpawn.z);
+				minePositions [i] = new Vector3 (pointToSpawn.x, 0, pointToSpawn.z);
 			}
 
 			SoundManager.instance.PlaySound (skillSound, soundVolume);
@@ -78,13 +78,13 @@ public class MineSkill : BaseSkill
 			for (int i = 0; i < countMines; i++) {
 				for (int q = 0; q < countMines; q++) {
 					if (i != q) {
-						if ((array [i] - array [q]).sqrMagnitude < 0.1f) {
-							array [i] += -oppositeVelocity + new Vector3 (Random.Range (-0.5f, 0.5f), 0f, Random.Range (-0.5f, 0.5f));
+						if ((minePositions [i] - minePositions [q]).sqrMagnitude < 0.1f) {
+							minePositions [i] += -oppositeVelocity + new Vector3 (Random.Range (-0.5f, 0.5f), 0f, Random.Range (-0.5f, 0.5f));
 						}
 					}
 				}
 
-				Instantiate (minePrefab, array [i], Quaternion.LookRotation (array[i] - points));
+				Instantiate (minePrefab, minePositions [i], Quaternion.LookRotation (minePositions[i] - castPosition));
 			}
 		}
 	}

@@ -18,11 +18,11 @@ public class MoveJoystick2 : BaseJoystick
 		// Drag radius is half the rendered background width, with lossyScale turning the UI size
 		// into screen pixels.
 		maxRadius = rectTransform.sizeDelta.x * rectTransform.lossyScale.x / 2f;
-		MenuInGame menu_ = FindObjectOfType<MenuInGame>();
-		if(menu_) {
+		MenuInGame menu = FindObjectOfType<MenuInGame>();
+		if(menu) {
 			// The scaler is read from the MenuInGame object, so TouchBegan needs that menu to be
 			// in the scene.
-			canvasScaler = menu_.GetComponent<CanvasScaler>();
+			canvasScaler = menu.GetComponent<CanvasScaler>();
 		}
     }
 

@@ -132,8 +132,8 @@ public class NewMainMenu : MonoBehaviour
             string firebaseEvent_GameStarted = "GameStarted";
 
             #region Firebase analytics "Game started"
-            Dictionary<string, string> gameStartedPramms = new Dictionary<string, string>() { { "Level", PlayerManager.instance.GetCurrentLevelInfo().nameScene }, { "Tank", PlayerManager.instance.garage.selectedPlayTankId } };
-            AnalyticsManager.LogEvent(firebaseEvent_GameStarted, gameStartedPramms, false);
+            Dictionary<string, string> gameStartedParams = new Dictionary<string, string>() { { "Level", PlayerManager.instance.GetCurrentLevelInfo().nameScene }, { "Tank", PlayerManager.instance.garage.selectedPlayTankId } };
+            AnalyticsManager.LogEvent(firebaseEvent_GameStarted, gameStartedParams, false);
 
             #endregion Firebase analytics "Game started"
         }

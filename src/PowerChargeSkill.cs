@@ -102,26 +102,26 @@ public class PowerChargeSkill : BaseSkill {
 		SoundManager.instance.PlaySound (skillSound, soundVolume);
 
 		if (!isEnemy) {
-			Vector3 curDir = GameManager.instance.hero.rigidBody.position + direction.normalized * chargeDistance;
+			Vector3 endPoint = GameManager.instance.hero.rigidBody.position + direction.normalized * chargeDistance;
 			RaycastHit hitInfo;
 			// The cast starts one unit behind the tank so obstacles it already touches are still
 			// hit. The charge stops at the hit point instead of going through walls.
 			if (Physics.SphereCast(GameManager.instance.hero.rigidBody.position - direction.normalized,
 				0.7f, direction, out hitInfo, chargeDistance, obstacles)) {
-				curDir = hitInfo.point;
+				endPoint = hitInfo.point;
 			}
-			StartCoroutine (MoveHero(curDir));
+			StartCoroutine (MoveHero(endPoint));
 		} else {
 			// Enemies have no Rigidbody normally. One is added for the charge and destroyed when
 			// MoveEnemy ends.
 			rb = gameObject.AddComponent<Rigidbody> ();
-			Vector3 curDir = rb.position + direction.normalized * chargeDistance;
+			Vector3 endPoint = rb.position + direction.normalized * chargeDistance;
 			RaycastHit hitInfo;
 			if (Physics.SphereCast(rb.position - direction.normalized,
 				0.7f, direction, out hitInfo, chargeDistance, obstacles)) {
-				curDir = hitInfo.point;
+				endPoint = hitInfo.point;
 			}
-			StartCoroutine (MoveEnemy(curDir));
+			StartCoroutine (MoveEnemy(endPoint));
 		}
 	}
 

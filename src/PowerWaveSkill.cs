@@ -62,7 +62,7 @@ public class PowerWaveEjector : MonoBehaviour
 		if (other.gameObject.tag == "Enemy" && affectedTanks.Add(other)) {
 			EnemyTank enemyTank = other.gameObject.GetComponent<EnemyTank> ();
             // The freeze covers the push time plus the wave's remaining life plus one physics
-            // step. This keeps the AI idle until CheckVeclocity hands the agent back.
+            // step. This keeps the AI idle until CheckVelocity hands the agent back.
             enemyTank.AddStatusEffect(pushTime + (fullLiveTime - Time.time + startTime) + Time.fixedDeltaTime, EnemyTank.StatusEffect.freeze);
 			if (enemyTank.agent.hasPath) {
 				enemyTank.agent.ResetPath ();
@@ -77,7 +77,7 @@ public class PowerWaveEjector : MonoBehaviour
 			enemyTank.agent.velocity = Vector3.zero;
 			enemyTank.agent.enabled = false;
 			rb.AddForce (transform.forward * pushSpeed, ForceMode.VelocityChange);
-			StartCoroutine (CheckVeclocity (rb, enemyTank));
+			StartCoroutine (CheckVelocity (rb, enemyTank));
 
 		} else if (other.gameObject.layer == enemyBulletsLayer) {
 			BaseBullet bullet = other.GetComponent<BaseBullet> ();
@@ -87,7 +87,7 @@ public class PowerWaveEjector : MonoBehaviour
 	}
 
 	// After physical collision velocity of enemy changes (enemy has inertia), but it moves withoun acceleration -> we can detect collision from walls
-	IEnumerator CheckVeclocity(Rigidbody rb, EnemyTank tank) {
+	IEnumerator CheckVelocity(Rigidbody rb, EnemyTank tank) {
 		yield return new WaitForFixedUpdate ();
 
 		// This is the same window as the freeze above, measured from now.

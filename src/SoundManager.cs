@@ -98,14 +98,14 @@ public class SoundManager : MonoBehaviour {
 	//Меняем громкость фоновой музыки
 	private IEnumerator VolChanging(float targetVol)
 	{
-		// n becomes the sign of current minus target: -1 when the volume must rise, 1 when it must
-		// fall; equal volumes divide zero by zero and give NaN, which takes the falling branch and
-		// exits at once.
-		float n = _music.volume;
-		n -= targetVol;
-		n /= Mathf.Abs(n);
+		// sign becomes the sign of current minus target: -1 when the volume must rise, 1 when it
+		// must fall; equal volumes divide zero by zero and give NaN, which takes the falling branch
+		// and exits at once.
+		float sign = _music.volume;
+		sign -= targetVol;
+		sign /= Mathf.Abs(sign);
 
-		if (n < 0.0f) 
+		if (sign < 0.0f) 
 		{
 			while (_music.volume < targetVol) 
 			{

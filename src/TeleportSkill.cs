@@ -9,7 +9,7 @@ public class TeleportSkill : BaseSkill
 
 	public override void SkillMain(Vector3 direction)
 	{
-		bool result = false;
+		bool found = false;
 
 		ParticleSystem fx;
 
@@ -32,12 +32,12 @@ public class TeleportSkill : BaseSkill
 			if (UnityEngine.AI.NavMesh.SamplePosition(from + Vector3.ClampMagnitude(direction, teleportDistance - i), out navMeshHit, 2 - (i / teleportDistance), UnityEngine.AI.NavMesh.AllAreas))
 			{
 				to = navMeshHit.position;
-				result = true;
+				found = true;
 				break;
 			}
 		}
 
-		if (result == true)
+		if (found == true)
 		{
 			TrailRenderer [] trailArray = GameManager.instance.hero.GetComponentsInChildren<TrailRenderer>();
 			foreach (TrailRenderer t in trailArray)

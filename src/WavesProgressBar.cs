@@ -19,7 +19,7 @@ public class WavesProgressBar : MonoBehaviour
 
     private float totalDurationSeconds;
     private static List<Animation> progressBarWavePointsAnimations = new List<Animation>();
-    private static List<float> wavesDurationPercantages;
+    private static List<float> wavesDurationShares;
 
     /// <summary>
     /// Starts paused, so the bar only advances after ContinueWaveProgressBar is called.
@@ -34,25 +34,25 @@ public class WavesProgressBar : MonoBehaviour
         // Index 0 is the template start point, so the marker at index k is the end of wave k-1.
         progressBarWavePointsAnimations.Add(menuInGame.waveProgressBarPoint.GetComponent<Animation>());
 
-        wavesDurationPercantages = FindObjectOfType<SuperWaveSpawner>().waves.Select(wave => wave.waveDuration).ToList();
+        wavesDurationShares = FindObjectOfType<SuperWaveSpawner>().waves.Select(wave => wave.waveDuration).ToList();
 
-        foreach (float currentWaveDuration in wavesDurationPercantages)
+        foreach (float currentWaveDuration in wavesDurationShares)
         {
             totalDurationSeconds += currentWaveDuration;
         }
 
         // The durations become fractions that sum to 1. For example, 30, 60 and 10 seconds give a
         // total of 100 and shares of 0.3, 0.6 and 0.1.
-        float reversed = 1 / totalDurationSeconds;
-        for (int i = 0; i < wavesDurationPercantages.Count; i++)
+        float inverseTotal = 1 / totalDurationSeconds;
+        for (int i = 0; i < wavesDurationShares.Count; i++)
         {
-            wavesDurationPercantages[i] *= reversed;
+            wavesDurationShares[i] *= inverseTotal;
         }
 
         float pos = 0f;
         // Markers sit at cumulative shares, so that example places them at 0.3, 0.9 and 1.0, and
         // each colour follows the same position.
-        foreach (float currentWaveDuration in wavesDurationPercantages)
+        foreach (float currentWaveDuration in wavesDurationShares)
         {
             pos += currentWaveDuration;
             Image newWaveProgressBarPoint = Instantiate(menuInGame.waveProgressBarPoint, new Vector3(0, 0, 0), Quaternion.identity, menuInGame.waveProgressBarImage.transform);
@@ -101,7 +101,7 @@ public class WavesProgressBar : MonoBehaviour
         float pos = 0f;
         for (int i = 0; i < waveIndex; i++)
         {
-            pos += wavesDurationPercantages[i];
+            pos += wavesDurationShares[i];
         }
 
         menuInGame.waveProgressBarImage.fillAmount = pos;
