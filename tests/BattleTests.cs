@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The battle's jobs: the level and in-game menu scenes are registered and loaded as ClickBattle loads them.
+// The battle: the level and in-game menu scenes are registered and loaded as ClickBattle loads them.
 public class BattleTests : WorldTest
 {
     MenuInGame menu;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The enemies' jobs: each enemy a prefab as a level scene holds it, the hero made by GameManager.
+// Each enemy is a prefab as a level scene holds it, the hero made by GameManager.
 public class EnemiesTests : WorldTest
 {
     public EnemiesTests()

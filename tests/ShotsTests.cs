@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The shots' jobs: each shot a prefab, fired in a level whose GameManager made the hero at the origin.
+// Each shot is a prefab, fired in a level whose GameManager made the hero at the origin.
 public class ShotsTests : WorldTest
 {
     public ShotsTests()

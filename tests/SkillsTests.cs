@@ -3,7 +3,7 @@ using Tanks.Complete;
 using UnityEngine;
 using Xunit;
 
-// The skills' jobs; the hero, made by GameManager, has the skill on its prefab.
+// The skills: the hero, made by GameManager, has the skill on its prefab.
 public class SkillsTests : WorldTest
 {
     T Level<T>(System.Action<T> setup = null) where T : BaseSkill

@@ -3,9 +3,9 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The first jobs: splash, the menu's tab scenes, settings and sound, the skill cooldown, the
+// Splash, the menu's tab scenes, settings and sound, the skill cooldown, the
 // garage model's spin and the small level parts.
-public class CoreJobsTests : WorldTest
+public class CoreTests : WorldTest
 {
     [Fact]
     public void SplashLoadsMainSceneAfterThreeSeconds()
